@@ -1,0 +1,87 @@
+using Android.Graphics;
+using Android.OS;
+using Android.Runtime;
+using Android.Support.V4.Content;
+using Android.Views;
+using Lorvinix.Mobile;
+using Lorvinix.Mobile.ViewModels;
+using Lorvinix.Mobile.ViewModels.Android;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
+using MvvmCross.Platforms.Android.Presenters.Attributes;
+using MvvmCross.Platforms.Android.Views.Fragments;
+using MvvmCross.ViewModels;
+using MvvmCross.WeakSubscription;
+using Torbevex.TVApp.Core.ViewModels;
+using System.ComponentModel;
+using Libronix.Utility;
+using Android.Widget;
+
+namespace Torbevex.TVApp.Android.Views
+{
+	[OurMvxOwnedViewModelFragment]
+	[MvxFragmentPresentation(
+		ActivityHostViewModelType = typeof(MainViewModel),
+		FragmentContentId = Resource.Id.content_frame,
+		AddToBackStack = true),
+	Register("torbevex/tvapp/android/views/SettingsFragment")]
+	[MvxViewFor(typeof(SettingsViewModel))]
+	public class SettingsFragment : ViewModelFragment<SettingsViewModel>
+	{
+		private Disposables m_subscriptions;
+
+		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+		{
+			base.OnCreateView(inflater, container, savedInstanceState);
+
+			this.EnsureBindingContextIsSet();
+
+			var fragmentContainer = this.BindingInflate(Resource.Layout.SettingsFragment, container, false);
+
+			// Starts with the normal header colour; kids mode only recolours once IsKidsMode
+			// changes after the view is created.
+			fragmentContainer.SetBackgroundColor(new Color(ContextCompat.GetColor(Context, Resource.Color.relatedHeaderColor)));
+
+			m_subscriptions = new Disposables
+			{
+				ViewModel.WeakSubscribe(() => ViewModel.IsKidsMode, OnIsKidsModeChanged),
+				ViewModel.WeakSubscribe(() => ViewModel.HasPlusSubscription, OnHasPlusSubscriptionChanged)
+			};
+
+			var subscriptionTab = fragmentContainer.FindViewById<RelativeLayout>(Resource.Id.SubscriptionTab);
+			// Set once here because the weak subscription only fires on later changes to
+			// HasPlusSubscription.
+			subscriptionTab.Visibility = ViewModel.HasPlusSubscription ? ViewStates.Visible : ViewStates.Gone;
+			return fragmentContainer;
+		}
+		/// <summary>
+		/// Repaints both the window root and this view, so areas outside the fragment take on the
+		/// kids colour too; the host activity must be a MainActivity.
+		/// </summary>
+		private void OnIsKidsModeChanged(object sender, PropertyChangedEventArgs args)
+		{
+			((MainActivity)Activity).SetKidsLogo(ViewModel.IsKidsMode);
+			var kidsBgColor = ViewModel.IsKidsMode ? new Color(ContextCompat.GetColor(Context, Resource.Color.tvapp_bg_kids)) : new Color(ContextCompat.GetColor(Context, Resource.Color.relatedHeaderColor));
+			View.RootView.SetBackgroundColor(kidsBgColor);
+			View.SetBackgroundColor(kidsBgColor);
+		}
+
+		private void OnHasPlusSubscriptionChanged(object sender, PropertyChangedEventArgs args)
+		{
+			// Looked up again from View rather than kept in a field, so it reads the fragment's
+			// current view.
+			var subscriptionTab = View.FindViewById<RelativeLayout>(Resource.Id.SubscriptionTab);
+			subscriptionTab.Visibility = ViewModel.HasPlusSubscription ? ViewStates.Visible : ViewStates.Gone;
+		}
+
+		/// <summary>
+		/// Subscriptions live until the fragment is destroyed, and the handlers use View, which is
+		/// only set while the view exists.
+		/// </summary>
+		public override void OnDestroy()
+		{
+			base.OnDestroy();
+
+			DisposableUtility.Dispose(ref m_subscriptions);
+		}
+	}
+}

@@ -1,0 +1,3 @@
+namespace Torbevex.TVApp.Core.ViewModels
+{
+}

@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using Libronix.Utility.Json.Web;
 using Libronix.Utility.Net;
+using Lorvinix.TouchPoints.Models.Base;
 using Lorvinix.TouchPoints.Models.LogV2;
 
 namespace Lorvinix.TouchPoints.V2.Client

@@ -245,5 +245,7 @@ public sealed class TVApiClient
 public enum LicensedOptions
 {
     DontInclude = 0,
-    Include = 1
+    Include = 1,
+    LicensedOnly = DontInclude,
+    All = Include,
 }

@@ -114,7 +114,7 @@ namespace Torbevex.TVApp.Core
 						do
 						{
 							var response = await tvClient.GetItemsBySearchQueryAsync(
-								searchText, continuationToken: pageToken, categoryId: m_kidsModeService.IsKidsMode ? KidsModeService.KidsCategoryId : null);
+								searchText, pageToken: pageToken, parentCategoryId: m_kidsModeService.IsKidsMode ? KidsModeService.KidsCategoryId : null);
 
 							// A missing result or a cancelled token ends paging; clearing the page
 							// token keeps the loop condition from continuing.

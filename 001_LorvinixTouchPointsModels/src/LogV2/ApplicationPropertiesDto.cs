@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace Lorvinix.TouchPoints.Models.LogV2
+namespace Lorvinix.TouchPoints.Models.Base
 {
     #pragma warning disable 1591
 

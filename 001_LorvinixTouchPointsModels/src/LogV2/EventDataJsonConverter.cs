@@ -40,7 +40,7 @@ namespace Lorvinix.TouchPoints.Models.LogV2
                 // Each array item must be an object carrying "Key" and "Value" members. A repeated
                 // key overwrites the earlier entry instead of throwing, so the last occurrence
                 // wins.
-                dictValue[(string)property["Key"]] = property["Value"].ToObject<object>();
+                dictValue[(string)((JObject)property).GetValue("key", StringComparison.OrdinalIgnoreCase)] = ((JObject)property).GetValue("value", StringComparison.OrdinalIgnoreCase).ToObject<object>();
             }
 
             return dictValue;

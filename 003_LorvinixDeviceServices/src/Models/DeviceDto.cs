@@ -19,6 +19,7 @@ namespace Lorvinix.DeviceServices.Models
         [DataMember(IsRequired = false)]
         public DateTime? DateModified { get; set; }
 
+        [DataMember(IsRequired = false)]
         public string DisplayName { get; set; }
 
         [DataMember(IsRequired = false)]
@@ -31,13 +32,16 @@ namespace Lorvinix.DeviceServices.Models
         [DataMember(IsRequired = false)]
         public string Id { get; set; }
 
+        [DataMember(IsRequired = false)]
         public string Model { get; set; }
 
         [DataMember(IsRequired = false)]
         public string Name { get; set; }
 
+        [DataMember(IsRequired = false)]
         public string OperatingSystem { get; set; }
 
+        [DataMember(IsRequired = false)]
         public string Platform { get; set; }
 
         [DataMember(IsRequired = false)]

@@ -10,6 +10,7 @@ namespace Lorvinix.DeviceServices.Models
     [DataContract]
     public class RegistrationDto
     {
+        [DataMember(IsRequired = false)]
         public string Application { get; set; }
 
         [DataMember(IsRequired = false)]

@@ -31,7 +31,7 @@ namespace Lorvinix.Mobile
 
 		void OnValueChanged(object sender, GenericEventArgs<string> e)
 		{
-			if (e.Value == DeviceSettings.KeyServiceEndpointKind && KindChanged != null)
+			if (e.Value == DeviceSettings.KeyServiceEndpointKind)
 			{
 				m_kind = null;
 				EventHandlerUtility.Raise(KindChanged, this);

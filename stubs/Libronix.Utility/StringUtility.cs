@@ -6,7 +6,7 @@ namespace Libronix.Utility
 {
 	public static class StringUtility
 	{
-		public static string Join(IEnumerable<string> values, string separator)
+		public static string Join(this IEnumerable<string> values, string separator)
 		{
 			return string.Join(separator, values);
 		}

@@ -21,6 +21,11 @@ namespace Lorvinix.Mobile.SQLite
 		private int m_openRefCount;
 		private bool m_inTransaction;
 
+		static SQLiteConnector()
+		{
+			Batteries_V2.Init();
+		}
+
 		internal SQLiteConnector(string path)
 		{
 			m_path = path;
@@ -167,13 +172,13 @@ namespace Lorvinix.Mobile.SQLite
 		private void VerifyOk(int rc)
 		{
 			if (rc != raw.SQLITE_OK)
-				throw new SQLiteConnectorException(raw.sqlite3_errmsg(m_db), rc);
+				throw new SQLiteConnectorException(raw.sqlite3_errmsg(m_db).utf8_to_string(), rc);
 		}
 
 		private void VerifyDone(int rc)
 		{
 			if (rc != raw.SQLITE_DONE)
-				throw new SQLiteConnectorException(raw.sqlite3_errmsg(m_db), rc);
+				throw new SQLiteConnectorException(raw.sqlite3_errmsg(m_db).utf8_to_string(), rc);
 		}
 
 		/// <summary>
@@ -182,7 +187,7 @@ namespace Lorvinix.Mobile.SQLite
 		/// </summary>
 		private IEnumerable<sqlite3_stmt> PrepareStatement(string text)
 		{
-			while (text != null)
+			while (!string.IsNullOrWhiteSpace(text))
 			{
 				text = text.Trim();
 				sqlite3_stmt stmt;
@@ -220,6 +225,23 @@ namespace Lorvinix.Mobile.SQLite
 			Func<string, bool> isDatabaseCorrupt)
 		{
 			return new SQLiteConnectorProvider(Path.Combine(m_basePath, relativePath), validateDatabase, createDatabase);
+		}
+
+		/// <summary>
+		/// A database that fails validation is dropped, and dropHandler creates it again.
+		/// </summary>
+		public IConnectorProvider GetProviderForPath(string relativePath, Func<IConnector, bool> validationFailureHandler, Action<IConnector> dropHandler)
+		{
+			var path = Path.Combine(m_basePath, relativePath);
+			try
+			{
+				return new SQLiteConnectorProvider(path, validationFailureHandler, dropHandler);
+			}
+			catch (InvalidOperationException)
+			{
+				IO.File.TryDelete(path);
+				return new SQLiteConnectorProvider(path, validationFailureHandler, dropHandler);
+			}
 		}
 
 		private SQLiteConnectorProviderFactory(string basePath)
@@ -365,7 +387,7 @@ namespace Lorvinix.Mobile.SQLite
 						rc = raw.sqlite3_bind_null(stmt, index);
 					}
 					if (rc != raw.SQLITE_OK)
-						throw new SQLiteConnectorException(raw.sqlite3_errmsg(db), rc);
+						throw new SQLiteConnectorException(raw.sqlite3_errmsg(db).utf8_to_string(), rc);
 				}
 			}
 		}
@@ -377,8 +399,8 @@ namespace Lorvinix.Mobile.SQLite
 		/// </summary>
 		internal static object GetColumn(sqlite3_stmt stmt, int index, Type t)
 		{
-			if (t == typeof(String)) return raw.sqlite3_column_text(stmt, index);
-			else if (t == typeof(byte[])) return raw.sqlite3_column_blob(stmt, index);
+			if (t == typeof(String)) return raw.sqlite3_column_text(stmt, index).utf8_to_string();
+			else if (t == typeof(byte[])) return raw.sqlite3_column_blob(stmt, index).ToArray();
 			else
 			{
 				t = Nullable.GetUnderlyingType(t) ?? t;
@@ -441,7 +463,7 @@ namespace Lorvinix.Mobile.SQLite
 				return true;
 			if (rc == raw.SQLITE_DONE)
 				return false;
-			throw new SQLiteConnectorException(raw.sqlite3_errmsg(m_db), rc);
+			throw new SQLiteConnectorException(raw.sqlite3_errmsg(m_db).utf8_to_string(), rc);
 		}
 
 		public int Depth { get { throw new NotImplementedException(); } }
@@ -464,7 +486,7 @@ namespace Lorvinix.Mobile.SQLite
 		/// </summary>
 		public long GetBytes(int i, long fieldOffset, byte[] buffer, int bufferoffset, int length)
 		{
-			var blob = raw.sqlite3_column_blob(m_statements.Current, i);
+			var blob = raw.sqlite3_column_blob(m_statements.Current, i).ToArray();
 			Array.Copy(blob, (int)fieldOffset, buffer, bufferoffset, length);
 			return Math.Min(length, blob.Length);
 		}
@@ -536,7 +558,7 @@ namespace Lorvinix.Mobile.SQLite
 
 		public string GetName(int i)
 		{
-			return raw.sqlite3_column_name(m_statements.Current, i);
+			return raw.sqlite3_column_name(m_statements.Current, i).utf8_to_string();
 		}
 
 		/// <summary>
@@ -555,7 +577,7 @@ namespace Lorvinix.Mobile.SQLite
 
 		public string GetString(int i)
 		{
-			return raw.sqlite3_column_text(m_statements.Current, i);
+			return raw.sqlite3_column_text(m_statements.Current, i).utf8_to_string();
 		}
 
 		/// <summary>

@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Libronix.Utility.Platform;
+using Lorvinix.Mobile;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+	/// <summary>
+	/// The device the tests run on: one data folder for the whole run (the app keeps its files in
+	/// the user's Personal folder), the app's configuration, and the service endpoint kind.
+	/// </summary>
+	public static class TestDevice
+	{
+		public const string EndpointKind = ServiceEndpointUtility.EndpointKindSecure;
+
+		public static void Start()
+		{
+			lock (s_lock)
+			{
+				if (s_started)
+					return;
+				var home = Path.Combine(Path.GetTempPath(), "tvapp-tests-" + Guid.NewGuid().ToString("N"));
+				Directory.CreateDirectory(home);
+				Environment.SetEnvironmentVariable("HOME", home);
+				ConfigurationLocator.RegisterConfigurationAssembly(new AssemblyName("Torbevex.TVApp.Core"));
+				ServiceEndpointUtility.RegisterServiceEndpointKindProvider(new DeviceSettingsServiceEndpointKindProvider(new DeviceSettings(new LocalDeviceDataConnectorProviderFactory())));
+				s_started = true;
+			}
+		}
+
+		static readonly object s_lock = new object();
+		static bool s_started;
+	}
+}

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Android.Runtime;
 using Libronix.Utility.Platform;
 using Lorvinix.Mobile;
 using Xunit;
@@ -10,8 +11,8 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The device the tests run on: one data folder for the whole run (the app keeps its files in
-	/// the user's Personal folder), the app's configuration, and the service endpoint kind.
+	/// The device the tests run on: one data folder of the stand-in device for the whole run, the
+	/// app's configuration, and the service endpoint kind.
 	/// </summary>
 	public static class TestDevice
 	{
@@ -23,9 +24,7 @@ namespace Tests
 			{
 				if (s_started)
 					return;
-				var home = Path.Combine(Path.GetTempPath(), "tvapp-tests-" + Guid.NewGuid().ToString("N"));
-				Directory.CreateDirectory(home);
-				Environment.SetEnvironmentVariable("HOME", home);
+				DeviceHost.SetDataFolder(Path.Combine(Path.GetTempPath(), "tvapp-tests-" + Guid.NewGuid().ToString("N")));
 				ConfigurationLocator.RegisterConfigurationAssembly(new AssemblyName("Torbevex.TVApp.Core"));
 				ServiceEndpointUtility.RegisterServiceEndpointKindProvider(new DeviceSettingsServiceEndpointKindProvider(new DeviceSettings(new LocalDeviceDataConnectorProviderFactory())));
 				s_started = true;

@@ -2,7 +2,7 @@ using System;
 
 using Lorvinix.DeviceServices.Client;
 
-using Sytato.Utility;
+using Libronix.Utility;
 
 namespace Lorvinix.Mobile.Accounts
 {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Sytato.Utility;
-using Sytato.Utility.Data;
-using Sytato.Utility.IfNotNull;
-using Sytato.Utility.Invariant;
-using Sytato.Utility.Logging;
+using Libronix.Utility;
+using Libronix.Utility.Data;
+using Libronix.Utility.IfNotNull;
+using Libronix.Utility.Invariant;
+using Libronix.Utility.Logging;
 using Lorvinix.Mobile.Threading;
 
 namespace Lorvinix.Mobile.Accounts

@@ -1,11 +1,11 @@
 using System;
 using System.Net;
 
-using Sytato.Utility;
-using Sytato.Utility.IfNotNull;
-using Sytato.Utility.Json.Web;
-using Sytato.Utility.Logging;
-using Sytato.Utility.Net;
+using Libronix.Utility;
+using Libronix.Utility.IfNotNull;
+using Libronix.Utility.Json.Web;
+using Libronix.Utility.Logging;
+using Libronix.Utility.Net;
 
 namespace Lorvinix.Mobile.Accounts
 {

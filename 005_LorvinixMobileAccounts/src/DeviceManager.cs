@@ -408,7 +408,7 @@ namespace Lorvinix.Mobile.Accounts
 
         private async void SetConnectivityType(NetworkConnectivityType connectivityType)
         {
-            var isConnected = connectivityType != NetworkConnectivityType.Disconnected;
+            var isConnected = connectivityType != NetworkConnectivityType.None;
             // Only a real change between connected and disconnected can trigger a pending retry; a
             // switch between two connected types does not.
             if (isConnected != m_hasNetworkConnectivity)

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using Sytato.Utility.Logging;
-using Sytato.Utility.Net;
+using Libronix.Utility.Logging;
+using Libronix.Utility.Net;
 using Lorvinix.Mobile;
 using Lorvinix.Mobile.ViewModels;
 using MvvmCross;

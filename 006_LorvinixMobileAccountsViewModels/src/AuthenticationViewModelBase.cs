@@ -2,8 +2,8 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
-using Sytato.Utility;
-using Sytato.Utility.Logging;
+using Libronix.Utility;
+using Libronix.Utility.Logging;
 
 using Lorvinix.Mobile.ViewModels;
 
@@ -196,9 +196,9 @@ namespace Lorvinix.Mobile.Accounts.ViewModels
 				return;
 			}
 
-			// Defaults to TransientError so a thrown exception ends as a failure shown as an
+			// Defaults to FailureOther so a thrown exception ends as a failure shown as an
 			// incorrect-credentials message.
-			var result = AuthenticateResult.TransientError;
+			var result = AuthenticateResult.FailureOther;
 
 			// Attempt authentication/registration.
 			try
@@ -226,7 +226,7 @@ namespace Lorvinix.Mobile.Accounts.ViewModels
 			{
 				// Only AlreadyAssociatedWithAnotherUser gets its own message; every other failure
 				// shows the incorrect-credentials text.
-				var message = result == AuthenticateResult.AlreadyAssociatedWithAnotherUser
+				var message = result == AuthenticateResult.FailureCannotChangeUsers
 					? OurResources.SignInFailedCannotChangeUsers
 					: OurResources.SignInFailedIncorrectCredentials;
 
@@ -254,8 +254,8 @@ namespace Lorvinix.Mobile.Accounts.ViewModels
 			// Since updating commands is potentially expensive, we will check for a change to make sure we need
 			// to even bother.
 			var oldHasActiveNetwork = m_hasActiveNetwork;
-			// Any connectivity type other than NoConnection counts as active network.
-			m_hasActiveNetwork = connectivityType != NetworkConnectivityType.NoConnection;
+			// Any connectivity type other than None counts as active network.
+			m_hasActiveNetwork = connectivityType != NetworkConnectivityType.None;
 			if (m_hasActiveNetwork != oldHasActiveNetwork)
 			{
 				CheckAuthenticationEnabled();

@@ -62,14 +62,14 @@ namespace Lorvinix.Mobile.Accounts.ViewModels
 		#region Private Methods
 
 		/// <summary>
-		/// Runs the blocking call off the UI thread; a false result maps to TransientError, so
-		/// registration never reports AlreadyAssociatedWithAnotherUser.
+		/// Runs the blocking call off the UI thread; a false result maps to FailureOther, so
+		/// registration never reports FailureCannotChangeUsers.
 		/// </summary>
 		private Task<AuthenticateResult> RegisterUserAsync(string emailAddress, string password, string name)
 		{
 			// Run user registration in a task for convenience of async/await style programming, which handles execution
 			// on the UI thread with ease. Returns the result via a Task<AuthenticateResult> for ease.
-			return Task.Run(() => AuthenticationManager.RegisterUser(emailAddress, password, name) ? AuthenticateResult.Success : AuthenticateResult.TransientError);
+			return Task.Run(() => AuthenticationManager.RegisterUser(emailAddress, password, name) ? AuthenticateResult.Success : AuthenticateResult.FailureOther);
 		}
 
 		#endregion

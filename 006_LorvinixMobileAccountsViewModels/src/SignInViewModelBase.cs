@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Sytato.Utility;
-using Sytato.Utility.IfNotNull;
+using Libronix.Utility;
+using Libronix.Utility.IfNotNull;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 

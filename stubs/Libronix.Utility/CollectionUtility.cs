@@ -61,6 +61,11 @@ namespace Libronix.Utility
 
 	public static class ListUtility
 	{
+		public static ReadOnlyCollection<T> AsReadOnly<T>(this T[] array)
+		{
+			return Array.AsReadOnly(array);
+		}
+
 		public static ReadOnlyCollection<T> CreateReadOnlyCollection<T>(params T[] items)
 		{
 			return new ReadOnlyCollection<T>((T[]) items.Clone());

@@ -13,6 +13,7 @@ using Libronix.Utility.Logging;
 using Java.Util;
 using System.Threading;
 using Libronix.Utility;
+using Libronix.Utility.IfNotNull;
 
 namespace Lorvinix.Mobile.Accounts.Android
 {

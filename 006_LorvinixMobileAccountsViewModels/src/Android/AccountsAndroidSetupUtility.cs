@@ -58,9 +58,9 @@ namespace Lorvinix.Mobile.Accounts.ViewModels.Android
         /// </returns>
         public static IEnumerable<Assembly> GetViewModelAssemblies()
         {
-            // This also starts from the shared view assemblies rather than view model assemblies,
-            // then adds the one holding the account view models.
-            return AndroidSetupUtility.GetViewAssemblies().Concat(new[] { typeof(SignInViewModel).Assembly });
+            // Starts from the shared view model assemblies and adds the one holding the account
+            // view models.
+            return AndroidSetupUtility.GetViewModelAssemblies().Concat(new[] { typeof(SignInViewModel).Assembly });
         }
     }
 }

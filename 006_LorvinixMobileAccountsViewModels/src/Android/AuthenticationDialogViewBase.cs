@@ -5,8 +5,8 @@ namespace Lorvinix.Mobile.Accounts.ViewModels.Android
     using global::Android.OS;
     using global::Android.Views;
     using global::Android.Widget;
-    using Sytato.Utility;
-    using Sytato.Utility.IfNotNull;
+    using Libronix.Utility;
+    using Libronix.Utility.IfNotNull;
     using Lorvinix.Mobile.Accounts;
     using Lorvinix.Mobile.Android;
     using MvvmCross;

@@ -3,12 +3,12 @@ namespace Lorvinix.Mobile.ViewModels.Android
 	using System;
 
 	
-	using MvvmCross.Platforms.Android.Views;
-	using MvvmCross.Platforms.Android.Views.Base;
-	using MvvmCross.Presenters;
-	using MvvmCross.Presenters.Attributes;
-	using MvvmCross.ViewModels;
-	using MvvmCross.Views;
+	using global::MvvmCross.Platforms.Android.Views;
+	using global::MvvmCross.Platforms.Android.Views.Base;
+	using global::MvvmCross.Presenters;
+	using global::MvvmCross.Presenters.Attributes;
+	using global::MvvmCross.ViewModels;
+	using global::MvvmCross.Views;
 
 	public static class ActivityUtility
 	{

@@ -55,5 +55,13 @@ namespace Lorvinix.Mobile.ViewModels.Android
         {
             return Enumerable.Empty<Assembly>();
         }
+
+        /// <summary>
+        /// The shared view models (browser, development tools) live in this assembly.
+        /// </summary>
+        public static IEnumerable<Assembly> GetViewModelAssemblies()
+        {
+            return new[] { typeof(ViewModelBase).Assembly };
+        }
     }
 }

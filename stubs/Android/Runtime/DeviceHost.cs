@@ -102,7 +102,8 @@ namespace Android.Runtime
 			return result;
 		}
 
-		/// <summary>Waits until the main thread has had nothing to do for settleMillis; false on timeout.</summary>
+		/// <summary>Waits until the main thread has had nothing to do for settleMillis and its async void methods (a
+		/// click waiting for a web request) have finished (waited for at most 5 seconds); false on timeout.</summary>
 		public static bool WaitIdle(int settleMillis = 300, int timeoutMillis = 30000) => MainLoop.Instance.WaitIdle(settleMillis, timeoutMillis);
 
 		/// <summary>Switches the network off or on; registered receivers get the connectivity broadcast.</summary>

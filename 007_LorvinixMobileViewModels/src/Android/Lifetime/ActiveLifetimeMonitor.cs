@@ -4,7 +4,7 @@ namespace Lorvinix.Mobile.ViewModels.Android.Lifetime
     using global::Android.App;
     using global::Android.Runtime;
     using global::MvvmCross.Core;
-    using Sytato.Utility.Logging;
+    using Libronix.Utility.Logging;
 
     /// <summary>
     /// Counts started activities to report whether any part of the app is in the foreground.

@@ -1,7 +1,7 @@
 namespace Lorvinix.Mobile.ViewModels.Android.NavigationDrawer
 {
     using System;
-    using Sytato.Utility;
+    using Libronix.Utility;
     using global::Android.App;
     using global::Android.Support.V7.App;
     using global::Android.Views;

@@ -23,6 +23,12 @@ namespace MvvmCross.WeakSubscription
 		private Delegate m_ourEventHandler;
 
 		protected MvxWeakEventSubscription(TSource source, EventInfo sourceEventInfo, EventHandler<TEventArgs> targetEventHandler)
+			: this(source, sourceEventInfo, (Delegate)targetEventHandler)
+		{
+		}
+
+		/// <summary>The target handler is any (object sender, args) delegate.</summary>
+		protected MvxWeakEventSubscription(TSource source, EventInfo sourceEventInfo, Delegate targetEventHandler)
 		{
 			if (source == null)
 				throw new ArgumentNullException(nameof(source));
@@ -74,6 +80,16 @@ namespace MvvmCross.WeakSubscription
 			var source = m_sourceReference.Target;
 			if (handler != null && source != null)
 				m_sourceEventInfo.RemoveEventHandler(source, handler);
+		}
+	}
+
+	/// <summary>A weak subscription to an event of type EventHandler.</summary>
+	public class MvxWeakEventSubscription<TSource> : MvxWeakEventSubscription<TSource, EventArgs>
+		where TSource : class
+	{
+		public MvxWeakEventSubscription(TSource source, string sourceEventName, EventHandler targetEventHandler)
+			: base(source, source?.GetType().GetEvent(sourceEventName), targetEventHandler)
+		{
 		}
 	}
 
@@ -171,6 +187,13 @@ namespace MvvmCross.WeakSubscription
 		public static MvxNamedNotifyPropertyChangedEventSubscription<T> WeakSubscribe<T>(this INotifyPropertyChanged source, Expression<Func<T>> property, EventHandler<PropertyChangedEventArgs> eventHandler)
 		{
 			return new MvxNamedNotifyPropertyChangedEventSubscription<T>(source, property, eventHandler);
+		}
+
+		/// <summary>Subscribes to the source's EventHandler event of that name. (It takes any object, so that an
+		/// overload for the source's own type, where one is in scope, is the better match.)</summary>
+		public static MvxWeakEventSubscription<object> WeakSubscribe(this object source, string eventName, EventHandler eventHandler)
+		{
+			return new MvxWeakEventSubscription<object>(source, eventName, eventHandler);
 		}
 
 		public static MvxCanExecuteChangedEventSubscription WeakSubscribe(this ICommand source, EventHandler<EventArgs> eventHandler)

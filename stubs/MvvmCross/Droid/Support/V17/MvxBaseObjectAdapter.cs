@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Specialized;
+using System.Reflection;
 using Android.Support.V17.Leanback.Widget;
 using MvvmCross.WeakSubscription;
 
@@ -11,6 +12,7 @@ namespace MvvmCross.Droid.Support.V17.Leanback.Adapters
 	/// DataSetChanged and tells Leanback the data changed.</summary>
 	public abstract class MvxBaseObjectAdapter : ObjectAdapter
 	{
+		private static readonly EventInfo s_collectionChanged = typeof(INotifyCollectionChanged).GetEvent(nameof(INotifyCollectionChanged.CollectionChanged));
 		private IEnumerable m_itemsSource;
 		private IDisposable m_subscription;
 
@@ -31,7 +33,7 @@ namespace MvvmCross.Droid.Support.V17.Leanback.Adapters
 				m_subscription = null;
 				m_itemsSource = value;
 				if (value is INotifyCollectionChanged collection)
-					m_subscription = new MvxWeakEventSubscription<INotifyCollectionChanged, NotifyCollectionChangedEventArgs>(collection, nameof(collection.CollectionChanged), OnCollectionChanged);
+					m_subscription = s_collectionChanged.WeakSubscribe(collection, OnCollectionChanged);
 				RaiseDataSetChanged();
 			}
 		}
@@ -42,7 +44,7 @@ namespace MvvmCross.Droid.Support.V17.Leanback.Adapters
 			DataSetChanged?.Invoke(this, EventArgs.Empty);
 		}
 
-		private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+		private void OnCollectionChanged(object sender, EventArgs e)
 		{
 			RaiseDataSetChanged();
 		}

@@ -32,17 +32,9 @@ namespace MvvmCross.Plugin.Visibility
 			return IsVisible(value) ? ViewStates.Visible : ViewStates.Gone;
 		}
 
-		internal static bool IsVisible(object value)
+		private static bool IsVisible(object value)
 		{
 			return value is bool flag ? flag : value != null;
-		}
-	}
-
-	public class MvxInvertedVisibilityValueConverter : MvxValueConverter
-	{
-		public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-		{
-			return MvxVisibilityValueConverter.IsVisible(value) ? ViewStates.Gone : ViewStates.Visible;
 		}
 	}
 }

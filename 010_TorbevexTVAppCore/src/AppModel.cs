@@ -188,7 +188,7 @@ namespace Torbevex.TVApp.Core
 				DefaultTimeout = TimeSpan.FromSeconds(30),
 				UserAgent = applicationInfo.UserAgent,
 			};
-			Uri apiBaseUri = new Uri("https://api.tvapp.example/v1/");
+			Uri apiBaseUri = ServiceEndpointUtility.GetConfigurationUri("TVApiBaseUri");
 			return new TVApiClient(apiBaseUri, settings);
 		}
 	}

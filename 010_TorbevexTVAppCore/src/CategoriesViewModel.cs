@@ -152,8 +152,8 @@ namespace Torbevex.TVApp.Core
 
         private void CheckNetworkConnectivity()
         {
-            // Any connectivity type other than Disabled counts as online.
-            HasNetworkConnectivity = m_networkConnectivityService.ConnectivityType != NetworkConnectivityType.Disabled;
+            // Any connectivity type other than None counts as online.
+            HasNetworkConnectivity = m_networkConnectivityService.ConnectivityType != NetworkConnectivityType.None;
 
             if (HasNetworkConnectivity)
             {
@@ -629,6 +629,8 @@ namespace Torbevex.TVApp.Core
 			var bundle = new MvxBundle();
 			bundle.Data["ItemId"] = message.Item.ItemId;
 			bundle.Data["RatingItemId"] = message.Item.RatingItemId;
+			bundle.Data["Title"] = message.Item.Title;
+			bundle.Data["StartTime"] = message.Item.StartTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             if (message.Playlist != null)
             {

@@ -27,15 +27,15 @@ namespace Torbevex.TVApp.Core
 		/// </summary>
 		private ProductConfiguration()
 			: base(
-				productId:"TorbevexTV",
-				supportsTermsOfUse: false,
-				justLoggedOutConsumerInfo: new ConsumerInfo(
-					consumerToken: "JUST_LOGGED_OUT_CONSUMER_TOKEN",
-					consumerSecret: "JUST_LOGGED_OUT_CONSUMER_SECRET"),
-				activateConsumerInfo: new ConsumerInfo(
-					consumerToken: "ACTIVATE_CONSUMER_TOKEN",
-					consumerSecret: "ACTIVATE_CONSUMER_SECRET"),
-				supportBaseUrl: null)
+				applicationName:"TorbevexTV",
+				supportsRemoteNotification: true,
+				secureConsumerInfo: new ConsumerInfo(
+					token: "JUST_LOGGED_OUT_CONSUMER_TOKEN",
+					secret: "JUST_LOGGED_OUT_CONSUMER_SECRET"),
+				testConsumerInfo: new ConsumerInfo(
+					token: "ACTIVATE_CONSUMER_TOKEN",
+					secret: "ACTIVATE_CONSUMER_SECRET"),
+				storefront: null)
 		{
 		}
 

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Torbevex.TVApi.Client;
+using Torbevex.TVApp.Core.Amplitude;
 using Libronix.Utility;
 using Libronix.Utility.Logging;
 using Libronix.Utility.Net;

@@ -1,8 +1,8 @@
 using Torbevex.TVApi.Client;
-using Sytato.Utility;
-using Sytato.Utility.Json;
-using Sytato.Utility.Logging;
-using Sytato.Utility.Net;
+using Libronix.Utility;
+using Libronix.Utility.Json;
+using Libronix.Utility.Logging;
+using Libronix.Utility.Net;
 using JetBrains.Annotations;
 using Lorvinix.Mobile.ViewModels;
 using MvvmCross.Commands;
@@ -239,7 +239,7 @@ namespace Torbevex.TVApp.Core.ViewModels
 
 		public void RateCurrentItem(int rating)
 		{
-			var authManager = Mvx.IoCProvider.Resolve<AuthenticationManager>();
+			var authManager = Mvx.IoCProvider.Resolve<Lorvinix.Mobile.Accounts.AuthenticationManager>();
 			// Ratings of 0 or below, and ratings from signed-out users, are ignored. This keeps
 			// HasUserRating false, so the prompt can appear again.
 			if (rating > 0 && authManager.IsSignedIn)
@@ -498,7 +498,7 @@ namespace Torbevex.TVApp.Core.ViewModels
 		private async Task LoadWatchlist()
 		{
 			var tvClient = Mvx.IoCProvider.Resolve<TVApiClient>();
-			var authManager = Mvx.IoCProvider.Resolve<AuthenticationManager>();
+			var authManager = Mvx.IoCProvider.Resolve<Lorvinix.Mobile.Accounts.AuthenticationManager>();
 
 			// Fetches the watchlist only if the user has one, and leaves IsInWatchlist unchanged
 			// otherwise.
@@ -621,7 +621,7 @@ namespace Torbevex.TVApp.Core.ViewModels
 			ReadOnlyCollection<PlaylistItem> playlist)
 		{
 			var messenger = Mvx.IoCProvider.Resolve<IMvxMessenger>();
-			var authManager = Mvx.IoCProvider.Resolve<AuthenticationManager>();
+			var authManager = Mvx.IoCProvider.Resolve<Lorvinix.Mobile.Accounts.AuthenticationManager>();
 
 			// Check if we should show rating modal.
 			var shouldShowRatingModal = !HasUserRating && authManager.IsSignedIn;

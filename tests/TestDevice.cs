@@ -31,6 +31,28 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// Stores the service endpoint kind in the device settings of another device's data folder.
+		/// </summary>
+		public static void SetEndpointKind(string dataFolder, string kind)
+		{
+			lock (s_lock)
+			{
+				var home = Environment.GetEnvironmentVariable("HOME");
+				Directory.CreateDirectory(Path.Combine(dataFolder, "Documents"));
+				Environment.SetEnvironmentVariable("HOME", dataFolder);
+				try
+				{
+					using (var settings = new DeviceSettings(new LocalDeviceDataConnectorProviderFactory()))
+						settings.SetStringValue(DeviceSettings.KeyServiceEndpointKind, kind);
+				}
+				finally
+				{
+					Environment.SetEnvironmentVariable("HOME", home);
+				}
+			}
+		}
+
 		static readonly object s_lock = new object();
 		static bool s_started;
 	}

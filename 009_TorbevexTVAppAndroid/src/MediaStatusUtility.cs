@@ -11,7 +11,7 @@ namespace Torbevex.TVApp.Android
 		/// Builds a JSON snapshot of a cast media status; integer player state and idle reason
 		/// codes become lowercase strings.
 		/// </summary>
-		public static JToken ToJToken(MediaStatus mediaStatus)
+		public static JToken ToJToken(this MediaStatus mediaStatus)
 		{
 			var jObject = JsonUtility.ToJToken(new {
 				ActiveTrackIds = mediaStatus.GetActiveTrackIds(),

@@ -2,6 +2,207 @@ namespace Torbevex.TVApp.Android
 {
 	public partial class Resource
 	{
+		public class Color
+		{
+			public const int app_background = 2131099648;
+			public const int colorPrimary = 2131099649;
+			public const int darkgrey = 2131099650;
+			public const int details_rating = 2131099651;
+			public const int details_rating_user = 2131099652;
+			public const int detailsbackground = 2131099653;
+			public const int goldStar = 2131099654;
+			public const int greyStar = 2131099655;
+			public const int rating_selected = 2131099656;
+			public const int relatedHeaderColor = 2131099657;
+			public const int theme_button = 2131099658;
+			public const int theme_selected = 2131099659;
+			public const int TorbevexTvTeal = 2131099660;
+			public const int TransparentCharcoal = 2131099661;
+			public const int tvapp_bg_kids = 2131099662;
+
+			static Color()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Color()
+			{
+			}
+		}
+
+		public class Dimension
+		{
+			public const int body_line_spacing = 2131165184;
+			public const int carousel_item_spacing = 2131165185;
+			public const int detail_title_container_top_padding = 2131165186;
+			public const int title_line_spacing = 2131165187;
+			public const int under_subtitle_baseline_margin = 2131165188;
+			public const int under_title_baseline_margin = 2131165189;
+
+			static Dimension()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Dimension()
+			{
+			}
+		}
+
+		public class Drawable
+		{
+			public const int Add = 2131230720;
+			public const int AppIcon = 2131230721;
+			public const int ic_action_search = 2131230722;
+			public const int ic_action_settings = 2131230723;
+			public const int icon = 2131230724;
+			public const int KidsModeMainSettingImage = 2131230725;
+			public const int logo_kids = 2131230726;
+			public const int LogoKids = 2131230727;
+			public const int LorvinixSplash = 2131230728;
+			public const int plus_badge = 2131230729;
+			public const int Remove = 2131230730;
+			public const int Share = 2131230731;
+			public const int SignInOutMainSettingImage = 2131230732;
+
+			static Drawable()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Drawable()
+			{
+			}
+		}
+
+		public class Id
+		{
+			public const int badge = 2131362048;
+			public const int BadgeImage = 2131362049;
+			public const int cancelButton = 2131362050;
+			public const int cancelSearchButton = 2131362051;
+			public const int categoriesNoNetworkText = 2131362052;
+			public const int CategoriesRecyclerView = 2131362053;
+			public const int CategoryTitle = 2131362054;
+			public const int container_layout = 2131362055;
+			public const int container_progress_bar = 2131362056;
+			public const int content = 2131362057;
+			public const int content_frame = 2131362058;
+			public const int contentRecyclerView = 2131362059;
+			public const int cover_image = 2131362060;
+			public const int cover_image_view = 2131362061;
+			public const int CoverImage = 2131362062;
+			public const int coverImageView = 2131362063;
+			public const int coverLayout = 2131362064;
+			public const int descriptionText = 2131362065;
+			public const int detail_body = 2131362066;
+			public const int detail_rating_text_view = 2131362067;
+			public const int detail_subtitle = 2131362068;
+			public const int detail_title = 2131362069;
+			public const int detailsList = 2131362070;
+			public const int durationText = 2131362071;
+			public const int introDevelopmentToolsLink = 2131362072;
+			public const int introMessageContent = 2131362073;
+			public const int introMessageTitle = 2131362074;
+			public const int introRegisterButton = 2131362075;
+			public const int introSignInButton = 2131362076;
+			public const int introSkipButton = 2131362077;
+			public const int ItemsRecyclerView = 2131362078;
+			public const int labelLayout = 2131362079;
+			public const int large_row_imageview = 2131362080;
+			public const int lb_search_bar_speech_orb = 2131362081;
+			public const int loading_indicator = 2131362082;
+			public const int mainGroup = 2131362083;
+			public const int maximizeButton = 2131362084;
+			public const int media_route_button = 2131362085;
+			public const int media_route_menu_item = 2131362086;
+			public const int minimizeButton = 2131362087;
+			public const int nextButton = 2131362088;
+			public const int overlayLower = 2131362089;
+			public const int overlayUpper = 2131362090;
+			public const int pauseButton = 2131362091;
+			public const int playButton = 2131362092;
+			public const int price = 2131362093;
+			public const int PriceText = 2131362094;
+			public const int progress_bar = 2131362095;
+			public const int progressBar = 2131362096;
+			public const int purchaseButton = 2131362097;
+			public const int purchaseLoadingIndicator = 2131362098;
+			public const int rateButton = 2131362099;
+			public const int rateNotNowButton = 2131362100;
+			public const int ratingbar = 2131362101;
+			public const int ratingBar = 2131362102;
+			public const int ratingText = 2131362103;
+			public const int remotePlaybackLabel = 2131362104;
+			public const int rewindButton = 2131362105;
+			public const int searchNoNetworkText = 2131362106;
+			public const int searchNoResultsText = 2131362107;
+			public const int searchText = 2131362108;
+			public const int seekBar = 2131362109;
+			public const int settingsAccountText = 2131362110;
+			public const int settingsHelpButton = 2131362111;
+			public const int settingsKidsModeCaption = 2131362112;
+			public const int settingsKidsModeSwitch = 2131362113;
+			public const int settingsNoNetworkText = 2131362114;
+			public const int settingsPrivacyButton = 2131362115;
+			public const int settingsRestorePurchasesButton = 2131362116;
+			public const int settingsSignInOutButton = 2131362117;
+			public const int settingsVersionText = 2131362118;
+			public const int shareButton = 2131362119;
+			public const int shareRatingButton = 2131362120;
+			public const int shareRatingCancelButton = 2131362121;
+			public const int small_row_title = 2131362122;
+			public const int SubscriptionTab = 2131362123;
+			public const int timeElapsed = 2131362124;
+			public const int timeRemaining = 2131362125;
+			public const int title = 2131362126;
+			public const int titleText = 2131362127;
+			public const int titleTextView = 2131362128;
+			public const int videoPlaybackContainer = 2131362129;
+			public const int videoView = 2131362130;
+			public const int watchlistButton = 2131362131;
+			public const int web_view = 2131362132;
+
+			static Id()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Id()
+			{
+			}
+		}
+
+		public class Integer
+		{
+			public const int columns = 2131492864;
+			public const int details_fragment_body_max_lines = 2131492865;
+			public const int details_fragment_body_max_lines_on_multiline_title = 2131492866;
+
+			static Integer()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Integer()
+			{
+			}
+		}
+
+		public class Menu
+		{
+			public const int expanded_controller = 2131427328;
+
+			static Menu()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Menu()
+			{
+			}
+		}
+
 		public class Layout
 		{
 			public const int abc_action_bar_title_item = 2131558400;
@@ -203,6 +404,30 @@ namespace Torbevex.TVApp.Android
 			public const int Video = 2131558596;
 			public const int VideoNoGooglePlayServices = 2131558598;
 			public const int video_surface_fragment = 2131558597;
+			public const int activity_video = 2131558599;
+			public const int Browse_Video = 2131558600;
+			public const int Browse_Video_NoGooglePlayServices = 2131558601;
+			public const int CategoriesFragment = 2131558602;
+			public const int CategoryImage = 2131558603;
+			public const int CategoryRow = 2131558604;
+			public const int details_description = 2131558605;
+			public const int fragment_privacy_policy = 2131558606;
+			public const int fragment_search_grid_item = 2131558607;
+			public const int introduction_layout = 2131558608;
+			public const int ItemDetailsFragment = 2131558609;
+			public const int ItemDetailsGroupHeader = 2131558610;
+			public const int ItemDetailsItem = 2131558611;
+			public const int main_activity = 2131558612;
+			public const int MainActivity = 2131558613;
+			public const int purchase_confirmation = 2131558614;
+			public const int rating = 2131558615;
+			public const int rating_fragment = 2131558616;
+			public const int search_results_fragment = 2131558617;
+			public const int SettingsFragment = 2131558618;
+			public const int share_rating = 2131558619;
+			public const int share_rating_fragment = 2131558620;
+			public const int tv1_home_small_row_card = 2131558621;
+			public const int tv1_large_row_card = 2131558622;
 
 			static Layout()
 			{
@@ -415,6 +640,21 @@ namespace Torbevex.TVApp.Android
 			public const int v7_preference_off = 2131689651;
 			public const int v7_preference_on = 2131689652;
 			public const int view_scroll_translation_autohide_behavior = 2131689653;
+			public const int cancel_caption = 2131755008;
+			public const int development_tools_caption = 2131755009;
+			public const int media_route_menu_title = 2131755010;
+			public const int no_network_message = 2131755011;
+			public const int register_caption = 2131755012;
+			public const int search_no_results_text = 2131755013;
+			public const int search_placeholder = 2131755014;
+			public const int settings_account_caption = 2131755015;
+			public const int settings_help_caption = 2131755016;
+			public const int settings_kids_mode_caption = 2131755017;
+			public const int settings_privacy_caption = 2131755018;
+			public const int settings_restore_purchases_caption = 2131755019;
+			public const int settings_version_caption = 2131755020;
+			public const int sign_in_caption = 2131755021;
+			public const int skip_sign_in_caption = 2131755022;
 
 			static String()
 			{

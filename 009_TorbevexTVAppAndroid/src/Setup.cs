@@ -9,6 +9,7 @@ using Android.Support.V7.Media;
 using Android.Support.V7.Widget;
 using Torbevex.TVApp.Android.Views;
 using Torbevex.TVApp.Core;
+using OurResources = Torbevex.TVApp.Core.OurResources;
 using Torbevex.TVApp.Core.Amplitude;
 using Torbevex.TVApp.Core.ViewModels;
 using Torbevex.TVApp.Core.ViewModels.Main;
@@ -305,15 +306,15 @@ namespace Torbevex.TVApp.Android
         private static readonly System.Collections.ObjectModel.ReadOnlyCollection<MainFeature> s_features;
 
         /// <summary>
-        /// The order of the list is the order exposed to callers: Browse, UserOptions, then
-        /// Account.
+        /// The order of the list is the order exposed to callers: Home, Settings, then
+        /// Search.
         /// </summary>
         static PlatformMainFeatureListProvider()
         {
             var features = new List<MainFeature>();
-            features.Add(MainFeature.Browse);
-            features.Add(MainFeature.UserOptions);
-            features.Add(MainFeature.Account);
+            features.Add(MainFeature.Home);
+            features.Add(MainFeature.Settings);
+            features.Add(MainFeature.Search);
             s_features = features.ToReadOnlyCollection();
         }
     }
@@ -489,14 +490,6 @@ namespace Torbevex.TVApp.Android
         public override void OnRouteUnselected(MediaRouter router, MediaRouter.RouteInfo route)
         {
             RouteUnselected?.Invoke(router, new GenericEventArgs<MediaRouter.RouteInfo>(route));
-        }
-    }
-
-    public class ClosedMessage : MvvmCross.Plugin.Messenger.MvxMessage
-    {
-        public ClosedMessage(object sender)
-            : base(sender)
-        {
         }
     }
 

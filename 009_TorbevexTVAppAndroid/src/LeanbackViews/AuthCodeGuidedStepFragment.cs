@@ -12,7 +12,7 @@ using Libronix.Utility;
 
 namespace Torbevex.TVApp.Android.LeanbackViews
 {
-	[MvxFragmentPresentation(FragmentContentId = Resource.Id.contentFrame, ActivityHostViewModelType = typeof(IntroViewModel), ViewModelType = typeof(IntroViewModel))]
+	[MvxFragmentPresentation(FragmentContentId = Resource.Id.content_frame, ActivityHostViewModelType = typeof(IntroViewModel), ViewModelType = typeof(IntroViewModel))]
 	public class AuthCodeGuidedStepFragment : MvxGuidedStepSupportFragment
 	{
 		/// <summary>

@@ -17,6 +17,7 @@ using MvvmCross.Droid.Support.V17.Leanback.Fragments;
 using MvvmCross.Droid.Support.V17.Leanback.ViewModels;
 using MvvmCross.ViewModels;
 using Torbevex.TVApp.Core;
+using OurResources = Torbevex.TVApp.Core.OurResources;
 using Torbevex.TVApp.Core.ViewModels;
 using Libronix.Utility;
 using MvvmCross;
@@ -25,14 +26,13 @@ using Lorvinix.Mobile.ViewModels;
 using Lorvinix.Mobile.Android;
 using MvvmCross.WeakSubscription;
 using Torbevex.TVApi.Client;
-using Lorvinix.Mobile.Media;
 using MvvmCross.Views;
 
 namespace Torbevex.TVApp.Android.LeanbackViews
 {
 	[MvxViewFor (typeof (CategoriesViewModel))]
 	[OurMvxOwnedViewModelFragment]
-	[MvxFragmentPresentation (ActivityHostViewModelType = typeof (MainViewModel), FragmentContentId = Resource.Id.content_main)]
+	[MvxFragmentPresentation (ActivityHostViewModelType = typeof (MainViewModel), FragmentContentId = Resource.Id.content_frame)]
 	[global::Android.Runtime.Register ("torbevex.tvapp.android.leanbackviews.CategoriesFragment")]
 	public class CategoriesFragment : MvxBrowseSupportFragment
 	{

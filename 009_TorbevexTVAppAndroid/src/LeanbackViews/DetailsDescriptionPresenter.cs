@@ -11,6 +11,7 @@ using Torbevex.TVApp.Core.ViewModels;
 using Java.Lang;
 using Lorvinix.Mobile.Android;
 using Libronix.Utility;
+using StringUtility = Libronix.Utility.StringUtility;
 using MvvmCross.WeakSubscription;
 
 namespace Torbevex.TVApp.Android.LeanbackViews

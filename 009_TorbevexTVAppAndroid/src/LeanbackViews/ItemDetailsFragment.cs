@@ -32,7 +32,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 {
 	[Register("torbevex.tvapp.android.leanbackviews.ItemDetailsFragment")]
 	[MvxViewFor(typeof(ItemDetailsViewModel))]
-	[MvxFragmentPresentation(ActivityHostViewModelType = typeof(MainViewModel), FragmentContentId = Resource.Id.DefaultFragment, AddToBackStack = true)]
+	[MvxFragmentPresentation(ActivityHostViewModelType = typeof(MainViewModel), FragmentContentId = Resource.Id.content_frame, AddToBackStack = true)]
 	[OurMvxOwnedViewModelFragment]
 	public class ItemDetailsFragment : MvvmCross.Droid.Support.V17.Leanback.Fragments.MvxDetailsSupportFragment
 	{

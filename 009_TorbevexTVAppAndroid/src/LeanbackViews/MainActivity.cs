@@ -2,7 +2,6 @@ using System;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using Torbevex.TVApp.Android.LeanbackViews.Cards;
 using Torbevex.TVApp.Core;
 using Torbevex.TVApp.Core.ViewModels;
 using Torbevex.TVApp.Core.ViewModels.Main;

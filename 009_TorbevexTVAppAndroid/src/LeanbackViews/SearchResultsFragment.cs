@@ -4,6 +4,7 @@ using Android.Support.V17.Leanback.App;
 using Android.Support.V17.Leanback.Widget;
 using Android.Widget;
 using Torbevex.TVApp.Core;
+using OurResources = Torbevex.TVApp.Core.OurResources;
 using Torbevex.TVApp.Core.ViewModels;
 using Lorvinix.Mobile;
 using Lorvinix.Mobile.Android;

@@ -7,6 +7,8 @@ using Android.Media.Session;
 using Android.OS;
 using Android.Support.V4.Media.Session;
 using Torbevex.TVApp.Android.Views;
+using Torbevex.TVApp.Android.Views.VideoPlayer;
+using Torbevex.TVApp.Core;
 using Torbevex.TVApp.Core.ViewModels;
 using Libronix.Utility;
 using Libronix.Utility.IfNotNull;

@@ -8,12 +8,12 @@ using Android.Support.V4.Content;
 using Android.Views;
 using Android.Widget;
 using Torbevex.TVApp.Core;
+using OurResources = Torbevex.TVApp.Core.OurResources;
 using Torbevex.TVApp.Core.ViewModels;
 using Java.Lang;
 using Libronix.Utility;
 using Libronix.Utility.Logging;
 using Lorvinix.Mobile;
-using Lorvinix.Mobile.Analytics;
 using Lorvinix.Mobile.Android;
 using Lorvinix.Mobile.ViewModels;
 using Lorvinix.Mobile.ViewModels.Android;
@@ -34,7 +34,7 @@ namespace Torbevex.TVApp.Android.Views
 {
 	[Register("torbevex.tvapp.android.views.ItemDetailsFragment")]
 	[MvxViewFor(typeof(ItemDetailsViewModel))]
-	[MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.frameContent, AddToBackStack = true)]
+	[MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, AddToBackStack = true)]
 	[OurMvxOwnedViewModelFragment]
 	public class ItemDetailsFragment : Lorvinix.Mobile.ViewModels.Android.ViewModelFragment<ItemDetailsViewModel>
 	{
@@ -240,7 +240,7 @@ namespace Torbevex.TVApp.Android.Views
 			// feedback loop when OnRatingChanged sets the bar programmatically. The cast
 			// truncates, so 3.5 is sent as 3.
 			if (!ViewModel.HasUserRating || ViewModel.Rating.CompareTo(m_ratingBar.Rating) != 0)
-				Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new SetRatingMessage(this, ViewModel.Id, ViewModel.Title, (int) m_ratingBar.Rating));
+				Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new SetRatingMessage(this, ViewModel.Id, ViewModel.Title, (int) m_ratingBar.Rating, false));
 			UpdateRatingVisibility();
 		}
 

@@ -102,7 +102,7 @@ namespace Torbevex.TVApp.Android.Views
 
 			m_disposables = new Disposables
 			{
-				this.ViewModel.WeakSubscribe(nameof(this.ViewModel.SelectedFeature), (object sender, PropertyChangedEventArgs args) => OnFeatureSelected()),
+				this.ViewModel.WeakSubscribe(() => this.ViewModel.SelectedFeature, (object sender, PropertyChangedEventArgs args) => OnFeatureSelected()),
 				messenger.Subscribe<PlayVideoMessage>(StartVideoActivity),
 			};
 		}

@@ -32,7 +32,7 @@ namespace Torbevex.TVApp.Android.Views
 
 			m_disposables = new Disposables
 			{
-				ViewModel.WeakSubscribe(nameof(ViewModel.IsWorking), OnIsWorkingChanged),
+				ViewModel.WeakSubscribe(() => ViewModel.IsWorking, OnIsWorkingChanged),
 			};
 
 			_ = Load();

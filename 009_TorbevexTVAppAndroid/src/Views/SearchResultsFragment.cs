@@ -32,7 +32,7 @@ namespace Torbevex.TVApp.Android.Views
 	[global::Android.Runtime.Register("torbevex/tvapp/android/views/SearchResultsFragment")]
 	[MvvmCross.ViewModels.MvxViewFor(typeof(SearchResultsViewModel))]
 
-	[MvxFragmentPresentation(ActivityHostViewModelType = typeof(MainViewModel), FragmentContentId = Resource.Id.mainContent, AddToBackStack = true)]
+	[MvxFragmentPresentation(ActivityHostViewModelType = typeof(MainViewModel), FragmentContentId = Resource.Id.content_frame, AddToBackStack = true)]
 	[OurMvxOwnedViewModelFragment]
 	public class SearchResultsFragment : ViewModelFragment<SearchResultsViewModel>
 	{

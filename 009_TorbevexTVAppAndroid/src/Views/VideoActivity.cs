@@ -41,7 +41,9 @@ using MvvmCross.Droid.Support.V4;
 using MvvmCross.Platforms.Android.Views;
 using MvvmCross.WeakSubscription;
 using Torbevex.TVApp.Core;
+using OurResources = Torbevex.TVApp.Core.OurResources;
 using Torbevex.TVApp.Core.ViewModels;
+using Torbevex.TVApp.Android.Views.VideoPlayer;
 using ClosedMessage = Torbevex.TVApp.Core.ClosedMessage;
 using JsonUtility = Libronix.Utility.Json.JsonUtility;
 

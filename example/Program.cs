@@ -22,7 +22,7 @@ namespace Example
 			DeviceHost.SetTelevision(tv);
 			DeviceHost.Launch(DeviceHost.FindLauncherActivity(typeof(Torbevex.TVApp.Android.Setup).Assembly, tv));
 			DeviceHost.WaitIdle();
-			Console.WriteLine("ready: screen, click ID, text ID WORDS, key NAME, select ROW ITEM, quit");
+			Console.WriteLine("ready: screen, click ID, text ID WORDS, key NAME, select ROW ITEM, network on|off, quit");
 
 			while (true)
 			{
@@ -52,6 +52,10 @@ namespace Example
 					break;
 				case "select" when words.Length > 2:
 					done = DeviceHost.Select(words[1], words[2]);
+					break;
+				case "network" when words.Length > 1:
+					DeviceHost.SetNetwork(words[1] != "off");
+					done = DeviceHost.WaitIdle();
 					break;
 				default:
 					Console.WriteLine("unknown: " + line);

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Lorvinix.Mobile;
 
@@ -49,6 +51,55 @@ namespace Tests
 			while (!(screen = Screen()).Contains(text) && stopwatch.Elapsed.TotalSeconds < seconds)
 				Task.Delay(200).Wait();
 			return screen;
+		}
+
+		/// <summary>
+		/// Registers the person with the accounts service (if new), then signs in on the phone intro's
+		/// sign-in dialog as a person would; returns the screen after sign-in.
+		/// </summary>
+		public string SignInOnPhone(string email, string password)
+		{
+			Register(email, password);
+			Do("click introSignInButton");
+			Do("text sign_in_email " + email);
+			Do("text sign_in_password " + password);
+			Do("click button1");
+			return WaitFor("MainActivity");
+		}
+
+		/// <summary>
+		/// Registers the person with the accounts service (if new), then signs in on the TV intro by
+		/// code: the code shown is approved as from the person's other device, then Continue.
+		/// </summary>
+		public string SignInOnTv(string email, string password)
+		{
+			Register(email, password);
+			Do("click Sign In >");
+			var stopwatch = Stopwatch.StartNew();
+			Match code;
+			while (!(code = Regex.Match(Screen(), "guidance_title \"([A-Z0-9]{6})\"")).Success && stopwatch.Elapsed.TotalSeconds < 20)
+				Task.Delay(200).Wait();
+			Post("auth/activate", "{\"Code\":\"" + code.Groups[1].Value + "\",\"Email\":\"" + email + "\",\"Password\":\"" + password + "\"}");
+			WaitFor("\"Continue\"");
+			Do("click Continue");
+			return WaitFor("MainActivity");
+		}
+
+		/// <summary>
+		/// Registers a person with the accounts service; an e-mail already registered is left as it is.
+		/// </summary>
+		public static void Register(string email, string password)
+		{
+			LocalServices.Start();
+			Post("auth/users", "{\"User\":{\"Email\":\"" + email + "\",\"Password\":\"" + password + "\"}}");
+		}
+
+		/// <summary>Posts JSON to stubs/Services, as a person or a test would; returns the status code.</summary>
+		public static int Post(string path, string json)
+		{
+			using var client = new HttpClient { BaseAddress = LocalServices.BaseUri };
+			using var response = client.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+			return (int)response.StatusCode;
 		}
 
 		public void Dispose()

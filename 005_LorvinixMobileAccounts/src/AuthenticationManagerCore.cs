@@ -85,7 +85,7 @@ namespace Lorvinix.Mobile.Accounts
 					else
 					{
 						Log.Debug("LoadSavedUser, couldn't load");
-						user.User = new UserDto { Id = userId, Email = new PrivacyPairDto<string>(dataReader.GetString(1)) };
+						user.User = new UserDto { Id = userId, Email = dataReader.GetString(1) };
 					}
 				}
 			}

@@ -119,6 +119,9 @@ namespace Lorvinix.Mobile.Accounts
         
         public async Task Register()
         {
+            // Subscribes on every call, so later sign-ins and sign-outs update the registration;
+            // repeated calls add duplicate handlers.
+            m_authenticationManager.AuthenticationStateChanged += OnAuthenticationStateChange;
             if (m_authenticationManager.IsSignedIn)
             {
                 await DoRegister();
@@ -126,9 +129,6 @@ namespace Lorvinix.Mobile.Accounts
             else
             {
                 Log.Debug("Deferring device registration until user is authenticated");
-                // Subscribes on every deferred call, so repeated calls while signed out add
-                // duplicate handlers.
-                m_authenticationManager.AuthenticationStateChanged += OnAuthenticationStateChange;
             }
         }
 

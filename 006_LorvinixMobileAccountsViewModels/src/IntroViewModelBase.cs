@@ -1,6 +1,8 @@
 using System;
 using Lorvinix.Mobile.ViewModels;
+using MvvmCross;
 using MvvmCross.Commands;
+using MvvmCross.Plugin.Messenger;
 
 namespace Lorvinix.Mobile.Accounts.ViewModels
 {
@@ -15,6 +17,15 @@ namespace Lorvinix.Mobile.Accounts.ViewModels
 		private MvxCommand m_registerCommand;
 		private MvxCommand m_skipCommand;
 		private MvxCommand m_showDevelopmentToolsCommand;
+		private readonly MvxSubscriptionToken m_signedInToken;
+
+		/// <summary>
+		/// A sign-in or registration that succeeds from the intro ends the intro too.
+		/// </summary>
+		protected IntroViewModelBase()
+		{
+			m_signedInToken = Mvx.IoCProvider.Resolve<IMvxMessenger>().SubscribeOnMainThread<AuthenticationViewModelBase.ShowingNextViewModelMessage>(x => ShowNextViewModelCore());
+		}
 
 		/// <summary>
 		/// Raised just before the next screen is shown, so the view can move on.

@@ -64,9 +64,14 @@ namespace Lorvinix.Mobile.ViewModels
 			OnApplicationActivated();
 		}
 
+		/// <summary>
+		/// A newer version found by a check is offered through the platform's installer.
+		/// </summary>
 		protected Task StartUpdateManager()
 		{
-			return Mvx.IoCProvider.Resolve<UpdateManager>().Start();
+			var updateManager = Mvx.IoCProvider.Resolve<UpdateManager>();
+			updateManager.UpdateAvailable += async (sender, entry) => await updateManager.InstallUpdate(entry);
+			return updateManager.Start();
 		}
 
 		protected virtual void OnApplicationActivatedCore(bool isNewSession)

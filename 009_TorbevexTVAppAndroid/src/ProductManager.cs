@@ -6,6 +6,8 @@ using System.Globalization;
 using System.Threading.Tasks;
 
 using Libronix.Utility.Logging;
+using Libronix.Utility.Net;
+using IUserInteraction = Lorvinix.Mobile.ViewModels.IUserInteraction;
 using Android.Widget;
 using Torbevex.TVApi.Client;
 using Android.App;
@@ -21,6 +23,7 @@ namespace Torbevex.TVApp.Android
 		{
 			m_products = new Dictionary<string, InAppProduct>();
 			m_pendingPurchases = new Dictionary<string, ItemDetailsViewModel>();
+			m_productTokens = new List<string>();
 			m_supportsStore = supportsStore;
 		}
 
@@ -36,8 +39,8 @@ namespace Torbevex.TVApp.Android
 
 		public override bool RequestedReload
 		{
-			get { throw new NotImplementedException(); }
-			set { throw new NotImplementedException(); }
+			get { return m_requestedReload; }
+			set { SetPropertyField("RequestedReload", value, ref m_requestedReload); }
 		}
 
 		public override string ItemUnlocked
@@ -67,6 +70,7 @@ namespace Torbevex.TVApp.Android
 						Storefront = torbevexProductInfo.Storefront
 					};
 					m_products.Add(torbevexProductInfo.SkuId, product);
+					m_productTokens.Add(torbevexProductInfo.ProductToken);
 				}
 			}
 			RaisePropertyChanged("InAppProductBySku");
@@ -89,19 +93,17 @@ namespace Torbevex.TVApp.Android
 			var tvApiClient = Mvx.IoCProvider.Resolve<TVApiClient>();
 			// The continuation runs on a thread-pool thread, so UI work inside it must be posted
 			// to the main thread.
-			tvApiClient.QuickBuy(productInfo.SkuId, productInfo.Storefront, productInfo.ProductToken).ContinueWith(OnTransactionComplete);
+			tvApiClient.QuickBuy(productInfo.SkuId, productInfo.Storefront, productInfo.ProductToken).ContinueWith(task => OnTransactionComplete(task, productInfo.SkuId));
 
 			return true;
 		}
 
-		void OnTransactionComplete(ThreadingTasks.Task<QuickBuyResponseDto> quickBuyTask)
+		void OnTransactionComplete(ThreadingTasks.Task<QuickBuyResponseDto> quickBuyTask, string skuId)
 		{
 			// Result rethrows if the request failed.
 			var rsp = quickBuyTask.Result;
 
-			// The SKU is read from the first order line of the response, not from the request;
-			// without it the pending entry cannot be found.
-			var skuId = rsp.OK.Order?.Lines?[0]?.Sku?.SkuId;
+			// The SKU is the one asked for: a failed purchase's response may carry no order.
 			var firstTimeActivation = false;
 
 			if (rsp.OK.PurchaseSuccess)
@@ -139,23 +141,49 @@ namespace Torbevex.TVApp.Android
 
 			m_pendingPurchases.Remove(skuId);
 			PurchaseFinished = true;
-			ItemUnlocked = item.Id;
-			// An empty ProductInfo replaces the purchased one on the item.
-			item.ProductInfo = new ProductInfo();
+			// Only a paid purchase unlocks the item: an empty ProductInfo replaces the purchased one.
+			if (firstTimeActivation)
+			{
+				ItemUnlocked = item.Id;
+				item.ProductInfo = new ProductInfo();
+			}
 
 			// Throws KeyNotFoundException if the SKU was never loaded by GetInAppProducts.
 			var inAppProduct = InAppProductBySku[skuId];
 			ReportTransactionFinished(skuId, inAppProduct, item, firstTimeActivation);
 		}
 
-		public override void RestorePurchases()
+		/// <summary>
+		/// Asks the TV API whether the person owns the products priced so far; when one is owned, the
+		/// home screen is reloaded so it shows unlocked, and the person is told the outcome.
+		/// </summary>
+		public override async void RestorePurchases()
 		{
-			throw new System.NotImplementedException();
+			var tvApiClient = Mvx.IoCProvider.Resolve<TVApiClient>();
+			var restored = false;
+			try
+			{
+				foreach (var productToken in m_productTokens.ToArray())
+					restored |= (await tvApiClient.VerifyPurchase(productToken)).OK?.Success ?? false;
+			}
+			catch (WebServiceException exception)
+			{
+				Log.Error("Error restoring purchases: {0}", exception);
+			}
+
+			if (restored)
+			{
+				RequestedReload = true;
+				RequestedReload = false;
+			}
+			Mvx.IoCProvider.Resolve<IUserInteraction>().Alert(restored ? OurResources.RestoredPurchasesSuccess : OurResources.RestoredPurchasesFailed);
 		}
 
 		private static readonly Logger Log = LogManager.GetLogger("CategoriesViewModel");
 		Dictionary<string, InAppProduct> m_products;
 		Dictionary<string, ItemDetailsViewModel> m_pendingPurchases;
+		List<string> m_productTokens;
+		bool m_requestedReload;
 		bool m_purchaseFinished;
 		string m_itemUnlocked;
 		bool m_supportsStore;

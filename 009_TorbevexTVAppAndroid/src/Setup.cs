@@ -18,7 +18,9 @@ using Libronix.Utility.Logging;
 using Libronix.Utility.Platform;
 using Lorvinix.Mobile;
 using Lorvinix.Mobile.Accounts.ViewModels;
+using Lorvinix.Mobile.Accounts;
 using Lorvinix.Mobile.Accounts.ViewModels.Android;
+using Lorvinix.Mobile.Accounts.ViewModels.Android.Reauthentication;
 using Lorvinix.Mobile.Android;
 using Lorvinix.Mobile.Android.Utility.NetworkConnectivity;
 using Lorvinix.Mobile.ViewModels;
@@ -214,6 +216,11 @@ namespace Torbevex.TVApp.Android
             Mvx.IoCProvider.RegisterSingleton<Com.Android.Volley.Toolbox.ImageLoader>(CreateImageLoader);
 
             Mvx.IoCProvider.RegisterSingleton<IStringResourcesService>(new StringResourceService());
+
+            // Credentials the services no longer accept (a 401) bring the person back to sign in.
+            UserReauthenticationServiceProvider.RegisterService(new AndroidUserReauthenticationService(Mvx.IoCProvider.Resolve<AuthenticationManager>()));
+            global::Android.Support.V4.Content.LocalBroadcastManager.GetInstance(ApplicationContext).RegisterReceiver(
+                new ReauthenticateReceiver(m_currentUiModeType == UiMode.TypeTelevision), new IntentFilter(AndroidUserReauthenticationService.ActionReauthenticate));
         }
 
         public override IEnumerable<Assembly> GetViewModelAssemblies()

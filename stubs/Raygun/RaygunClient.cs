@@ -20,6 +20,8 @@ namespace Mindscape.Raygun4Net
 			Current = new RaygunClient();
 			AppDomain.CurrentDomain.UnhandledException += (sender, e) =>
 				Current.SendInBackground(RaygunMessageBuilder.New.SetExceptionDetails(e.ExceptionObject as Exception).Build());
+			Android.Runtime.AndroidEnvironment.UnhandledExceptionRaiser += (sender, e) =>
+				Current.SendInBackground(RaygunMessageBuilder.New.SetExceptionDetails(e.Exception).Build());
 		}
 
 		public void SendInBackground(RaygunMessage message)

@@ -23,6 +23,7 @@ namespace Services
             accounts.MapGet("users/{userId:int}", GetUser);
             accounts.MapGet("groups", GetGroups);
             testing.MapPost("indirectkeys/{key}/expire", ExpireIndirectKey);
+            testing.MapPost("users/signout", SignOutEverywhere);
         }
 
         /// <summary>
@@ -135,6 +136,25 @@ namespace Services
                 return m_indirectKeys.Remove(key) ? Results.NoContent() : Results.NotFound();
         }
 
+        /// <summary>
+        /// Stands for the person ending all their sessions elsewhere: the access tokens and sign-in
+        /// cookies issued to them stop working.
+        /// </summary>
+        private IResult SignOutEverywhere(UserRequest body)
+        {
+            lock (m_lock)
+            {
+                var user = FindUser(body?.Email);
+                if (user == null)
+                    return Results.NotFound();
+                foreach (var token in m_tokens.Where(x => x.Value == user.Id).Select(x => x.Key).ToList())
+                    m_tokens.Remove(token);
+                foreach (var session in m_sessions.Where(x => x.Value == user.Id).Select(x => x.Key).ToList())
+                    m_sessions.Remove(session);
+                return Results.NoContent();
+            }
+        }
+
         private IResult GetUser(int userId)
         {
             lock (m_lock)
@@ -238,6 +258,11 @@ namespace Services
             public string Email { get; set; }
             public string Password { get; set; }
             public string Name { get; set; }
+        }
+
+        public sealed class UserRequest
+        {
+            public string Email { get; set; }
         }
 
         public sealed class ActivateRequest

@@ -1,4 +1,4 @@
-// Stand-in for the touch-points log service (stubs/Services): keeps the events 002's TouchPointsLogV2Client posts; not the real service.
+// Stand-in for the touch-points log service (stubs/Services): keeps the events 002's TouchPointsLogV2Client posts and gives them back to tests; not the real service.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -16,6 +16,11 @@ namespace Services
             api.MapPost("fullevents", Keep);
             api.MapPost("batch", Keep);
             api.MapPost("getconfiguration", GetConfiguration);
+            api.MapGet("events", () =>
+            {
+                lock (m_events)
+                    return Results.Json(m_events.ToList());
+            });
         }
 
         private IResult Keep(EventCollection body)

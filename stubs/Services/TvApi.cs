@@ -116,7 +116,7 @@ namespace Services
 
         /// <summary>
         /// Titles and descriptions containing q, among the items that are not episodes, within
-        /// categoryId and its child categories when given.
+        /// categoryId and its child categories when given; at most c_searchPageSize a page, whatever limit asks.
         /// </summary>
         private IResult Search(string q, int? limit, string page, string categoryId, HttpRequest request)
         {
@@ -129,7 +129,7 @@ namespace Services
                 var items = m_catalogue.Items
                     .Where(x => !m_parents.ContainsKey(x.Id) && IsShown(x, null, categoryId))
                     .Where(x => Contains(x.Title, q.Trim()) || Contains(x.Description, q.Trim()));
-                return Page(items, limit, page, x => Render(x, viewer, null, request));
+                return Page(items, Math.Min(limit ?? c_searchPageSize, c_searchPageSize), page, x => Render(x, viewer, null, request));
             }
         }
 
@@ -489,6 +489,7 @@ namespace Services
 
         private const string c_store = "Store";
         private const string c_plus = "PLUS";
+        private const int c_searchPageSize = 4;
         private static readonly ISet<string> s_defaultFields = new HashSet<string>(
             new[] { "id", "kind", "title", "description", "duration", "covers", "subItems", "licenseKind", "productInfo" }, StringComparer.OrdinalIgnoreCase);
 

@@ -35,7 +35,7 @@ namespace Lorvinix.Mobile.Update
             m_appInfo = appInfo;
             // The {channel} placeholder stays in the pattern and is filled in per request, so
             // changing Channel later takes effect without rebuilding the client.
-            m_serviceClient = new UpdateServiceClient("https://downloads.example/Mobile/" + appInfo.ApplicationName + "/{channel}/channel.json");
+            m_serviceClient = new UpdateServiceClient(ServiceEndpointUtility.GetConfigurationUri("UpdatesBaseUri").AbsoluteUri + "Mobile/" + appInfo.ApplicationName + "/{channel}/channel.json");
         }
 
         /// <summary>

@@ -157,12 +157,14 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 		}
 
 		/// <summary>
-		/// Polling stops before leaving so no more sign-in requests are sent from this screen.
+		/// Polling stops before leaving so no more sign-in requests are sent from this screen; the
+		/// intro is done once signed in.
 		/// </summary>
 		private void AuthCode_OnContinue(object sender, EventArgs e)
 		{
 			StopAuthCodeTimer();
 			StartActivity(typeof(MainActivity));
+			Finish();
 		}
 
 		/// <summary>

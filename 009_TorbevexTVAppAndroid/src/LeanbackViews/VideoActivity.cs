@@ -135,6 +135,13 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			DisposableUtility.Dispose(ref m_disposables);
 		}
 
+		protected override void OnPause()
+		{
+			base.OnPause();
+			// Leaving the screen saves the progress watched since the last save.
+			TrackCurrentPosition();
+		}
+
 		protected override void OnSaveInstanceState(Bundle outState)
 		{
 			outState.PutInt(c_positionKey, m_position);

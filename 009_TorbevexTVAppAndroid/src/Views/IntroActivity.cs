@@ -14,6 +14,7 @@ namespace Torbevex.TVApp.Android.Views
 	public class IntroActivity : MvxFragmentActivity<IntroViewModel>
 	{
 		private Disposables m_disposables;
+		private int m_titleTapCount;
 
 		protected override void OnCreate(global::Android.OS.Bundle savedInstanceState)
 		{
@@ -23,6 +24,13 @@ namespace Torbevex.TVApp.Android.Views
 			RequestWindowFeature(WindowFeatures.NoTitle);
 
 			SetContentView(Resource.Layout.introduction_layout);
+
+			// The seventh tap on the title shows the development tools link.
+			FindViewById(Resource.Id.introMessageTitle).Click += (sender, e) =>
+			{
+				if (++m_titleTapCount == IntroViewModel.EnableDevelopmentToolsClickCount)
+					ViewModel.EnableDevelopmentTools();
+			};
 		}
 
 		protected override void OnViewModelSet()

@@ -46,7 +46,7 @@ namespace Torbevex.TVApp.Android.Views
 
 			SetContentView(Resource.Layout.main_activity);
 
-			FragmentManager.BackStackChanged += OnBackStackChanged;
+			SupportFragmentManager.BackStackChanged += OnBackStackChanged;
 		}
 
 		public override bool OnCreateOptionsMenu(IMenu menu)
@@ -77,7 +77,7 @@ namespace Torbevex.TVApp.Android.Views
 					break;
 
 				case global::Android.Resource.Id.Home:
-					FragmentManager.PopBackStackImmediate();
+					SupportFragmentManager.PopBackStackImmediate();
 					break;
 
 				default:
@@ -110,7 +110,7 @@ namespace Torbevex.TVApp.Android.Views
 		protected override void OnDestroy()
 		{
 			base.OnDestroy();
-			FragmentManager.BackStackChanged -= OnBackStackChanged;
+			SupportFragmentManager.BackStackChanged -= OnBackStackChanged;
 			DisposableUtility.Dispose(ref m_disposables);
 		}
 
@@ -131,7 +131,7 @@ namespace Torbevex.TVApp.Android.Views
 
 		public override void OnBackPressed()
 		{
-			FragmentManager.PopBackStackImmediate();
+			SupportFragmentManager.PopBackStackImmediate();
 		}
 
 		private void OnBackStackChanged(object sender, EventArgs e)
@@ -141,7 +141,7 @@ namespace Torbevex.TVApp.Android.Views
 
 		private void UpdateHomeAsUp()
 		{
-			bool displayHomeAsUp = FragmentManager.BackStackEntryCount != 0;
+			bool displayHomeAsUp = SupportFragmentManager.BackStackEntryCount != 0;
 			SupportActionBar.SetDisplayHomeAsUpEnabled(displayHomeAsUp);
 		}
 

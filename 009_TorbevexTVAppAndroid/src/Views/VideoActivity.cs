@@ -703,7 +703,7 @@ namespace Torbevex.TVApp.Android.Views
 
 			m_mediaRouter = MediaRouter.GetInstance(global::Android.App.Application.Context);
 			m_mediaRouteSelector = new MediaRouteSelector.Builder().AddControlCategory(
-				CastMediaControlIntent.CategoryForCast(CastMediaControlIntent.DefaultMediaReceiverApplicationId)).Build();
+				CastMediaControlIntent.CategoryForCast(m_castContext.CastOptions.ReceiverApplicationId)).Build();
 
 			m_mediaRouterCallback = new MediaRouterCallbackAdapter();
 			m_mediaRouterCallback.RouteAdded += OnRouteAdded;

@@ -196,6 +196,7 @@ namespace Torbevex.TVApp.Core.ViewModels
 
 		public async void RefreshProgress()
 		{
+			await VideoViewModel.ProgressSaved;
 			if (SubItemIds != null)
 			{
 				await Task.WhenAll(LoadSubItemProgress(), LoadCurrentSubItem());

@@ -14,6 +14,7 @@ namespace Torbevex.TVApp.Core.ViewModels
 			"title",
 			"covers",
 			"description",
+			"duration",
 			"subItems",
 			"productInfo",
 			"licenseKind"

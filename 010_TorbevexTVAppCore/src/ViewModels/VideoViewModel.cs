@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 using Torbevex.TVApi.Client;
 using Torbevex.TVApp.Core.Amplitude;
 using Libronix.Utility.Json;
@@ -84,15 +85,20 @@ namespace Torbevex.TVApp.Core.ViewModels
 		}
 
 		/// <summary>
-		/// Saves the end of the watched segment as the item's progress; progress is kept only for a
-		/// signed-in user.
+		/// Completes when the progress saves made so far are done (a screen waits for it before reading
+		/// progress back).
 		/// </summary>
-		public async void TrackProgressSegment(int startSeconds, int lengthSeconds)
+		public static Task ProgressSaved { get; private set; } = Task.CompletedTask;
+
+		/// <summary>
+		/// Saves the end of the watched segment as the item's progress; progress is kept only for a
+		/// signed-in user. Saves go one after another, so the last position is the one kept.
+		/// </summary>
+		public void TrackProgressSegment(int startSeconds, int lengthSeconds)
 		{
 			if (!m_authenticationManager.IsSignedIn)
 				return;
 
-			var itemId = m_itemId;
 			var progress = new ProgressDto
 			{
 				Kind = "time",
@@ -101,15 +107,7 @@ namespace Torbevex.TVApp.Core.ViewModels
 				Length = lengthSeconds,
 				PlayId = m_playId,
 			};
-
-			try
-			{
-				await Mvx.IoCProvider.Resolve<TVApiClient>().SetProgressAsync(itemId, progress, IsKidsMode ? KidsModeService.KidsCategoryId : null);
-			}
-			catch (WebServiceException e)
-			{
-				Log.Error("Error saving progress of item {0}: {1}", itemId, e);
-			}
+			ProgressSaved = SaveProgressAsync(ProgressSaved, m_itemId, progress, IsKidsMode ? KidsModeService.KidsCategoryId : null);
 		}
 
 		protected override void InitFromBundle(IMvxBundle parameters)
@@ -157,6 +155,19 @@ namespace Torbevex.TVApp.Core.ViewModels
 			RatingItemId = bundle.Data.TryGetValue(c_ratingItemIdKey, out var ratingItemId) ? ratingItemId : null;
 			Title = bundle.Data.TryGetValue(c_titleKey, out var title) && title != null ? title : (index < 0 ? null : playlist[index].Title);
 			StartTime = bundle.Data.TryGetValue(c_startTimeKey, out var startTime) && startTime != null ? int.Parse(startTime, CultureInfo.InvariantCulture) : 0;
+		}
+
+		private static async Task SaveProgressAsync(Task previousSave, string itemId, ProgressDto progress, string categoryParentId)
+		{
+			await previousSave;
+			try
+			{
+				await Mvx.IoCProvider.Resolve<TVApiClient>().SetProgressAsync(itemId, progress, categoryParentId);
+			}
+			catch (WebServiceException e)
+			{
+				Log.Error("Error saving progress of item {0}: {1}", itemId, e);
+			}
 		}
 
 		private void PlayNext()

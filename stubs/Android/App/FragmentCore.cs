@@ -177,14 +177,14 @@ namespace Android.App
 					case FragmentOperation.Replace:
 						replaced.AddRange(m_added.Where(x => x.Record.ContainerId == containerId && x != fragment));
 						foreach (var old in replaced)
-							Remove(old);
+							Remove(old, transaction.AddToBackStack);
 						Add(fragment, containerId, tag);
 						break;
 					case FragmentOperation.Add:
 						Add(fragment, containerId, tag);
 						break;
 					case FragmentOperation.Remove:
-						Remove(fragment);
+						Remove(fragment, transaction.AddToBackStack);
 						break;
 					case FragmentOperation.Show:
 					case FragmentOperation.Hide:
@@ -254,12 +254,13 @@ namespace Android.App
 			m_activity?.InvalidateOptionsMenu();
 		}
 
-		private void Remove(IFragmentPeer fragment)
+		/// <summary>A fragment removed by a back-stack transaction only loses its view: popping the transaction brings it back.</summary>
+		private void Remove(IFragmentPeer fragment, bool keptOnBackStack = false)
 		{
 			if (!m_added.Remove(fragment))
 				return;
 			fragment.Record.Added = false;
-			MoveTo(fragment, FragmentLifecycle.Initial);
+			MoveTo(fragment, keptOnBackStack ? FragmentLifecycle.Created : FragmentLifecycle.Initial);
 			m_activity?.InvalidateOptionsMenu();
 		}
 
@@ -289,6 +290,11 @@ namespace Android.App
 			m_hostState = state;
 			foreach (var fragment in m_added.ToList())
 				MoveTo(fragment, state);
+			if (state == FragmentLifecycle.Initial)
+			{
+				foreach (var kept in m_backStack.SelectMany(x => x.Operations).SelectMany(x => x.Operation == FragmentOperation.Remove ? new List<IFragmentPeer> { x.Fragment } : x.Replaced).Where(x => !x.Record.Added))
+					MoveTo(kept, FragmentLifecycle.Initial);
+			}
 		}
 
 		private void MoveTo(IFragmentPeer fragment, FragmentLifecycle target)

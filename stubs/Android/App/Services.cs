@@ -49,6 +49,7 @@ namespace Android.App
 		public virtual void Set([GeneratedEnum] AlarmType type, long triggerAtMillis, PendingIntent operation)
 		{
 			var delay = Math.Max(0, triggerAtMillis - Java.Lang.JavaSystem.CurrentTimeMillis());
+			DeviceHost.AlarmSet = true;
 			MainLoop.Instance.Post(() => operation.Context.StartActivity(operation.Intent), delay);
 		}
 	}

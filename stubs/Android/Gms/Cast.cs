@@ -1,6 +1,9 @@
-// Stand-in for Google Cast of Play Services (Android.Gms.Cast.*, stubs/Android): the stand-in device finds no cast devices, so no session ever starts; not the real library.
+// Stand-in for Google Cast of Play Services (Android.Gms.Cast.*, stubs/Android): the options come from the manifest's options provider; the stand-in device finds no cast devices, so no session ever starts; not the real library.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 using Android.Content;
 using Android.Gms.Common.Apis;
 using Android.OS;
@@ -259,17 +262,66 @@ namespace Android.Gms.Cast.Framework
 		}
 	}
 
+	/// <summary>
+	/// Made once, from the options of the class that the app's manifest names in the application's
+	/// OPTIONS_PROVIDER_CLASS_NAME meta-data (its Java name: Register, or an Activity/Service Name); without it, it throws.
+	/// </summary>
 	public class CastContext : Java.Lang.Object
 	{
-		private static readonly CastContext s_instance = new CastContext();
+		private const string c_optionsProviderKey = "com.google.android.gms.cast.framework.OPTIONS_PROVIDER_CLASS_NAME";
+		private static readonly object s_lock = new object();
+		private static CastContext s_instance;
 
-		private CastContext()
+		private CastContext(CastOptions castOptions)
 		{
+			CastOptions = castOptions;
 		}
 
-		public static CastContext GetSharedInstance(Context context) => s_instance;
+		public static CastContext GetSharedInstance(Context context)
+		{
+			lock (s_lock)
+				return s_instance ??= new CastContext(FindOptionsProvider().GetCastOptions(context.ApplicationContext));
+		}
+
+		public virtual CastOptions CastOptions { get; }
 
 		public virtual SessionManager SessionManager { get; } = new SessionManager();
+
+		private static IOptionsProvider FindOptionsProvider()
+		{
+			var android = XNamespace.Get("http://schemas.android.com/apk/res/android");
+			var assemblies = AppDomain.CurrentDomain.GetAssemblies().Where(x => !x.IsDynamic).ToList();
+			var className = assemblies
+				.SelectMany(x => x.GetManifestResourceNames().Where(n => n.EndsWith("AndroidManifest.xml", StringComparison.Ordinal)).Select(n => (Assembly: x, Name: n)))
+				.Select(x => { using (var stream = x.Assembly.GetManifestResourceStream(x.Name)) return XDocument.Load(stream); })
+				.SelectMany(x => x.Root.Elements("application").Elements("meta-data"))
+				.Where(x => (string)x.Attribute(android + "name") == c_optionsProviderKey)
+				.Select(x => (string)x.Attribute(android + "value"))
+				.FirstOrDefault() ?? throw new Java.Lang.RuntimeException("The manifest names no " + c_optionsProviderKey + ".");
+			var type = assemblies.SelectMany(GetTypes).FirstOrDefault(x => typeof(IOptionsProvider).IsAssignableFrom(x) && JavaNames(x).Contains(className))
+				?? throw new Java.Lang.RuntimeException("Cannot find the cast options provider " + className + ".");
+			return (IOptionsProvider)Activator.CreateInstance(type);
+		}
+
+		private static IEnumerable<Type> GetTypes(Assembly assembly)
+		{
+			try
+			{
+				return assembly.GetTypes();
+			}
+			catch (ReflectionTypeLoadException ex)
+			{
+				return ex.Types.Where(x => x != null);
+			}
+		}
+
+		private static IEnumerable<string> JavaNames(Type type)
+		{
+			yield return type.GetCustomAttribute<RegisterAttribute>(false)?.Name?.Replace('/', '.');
+			yield return type.GetCustomAttribute<Android.App.ServiceAttribute>(false)?.Name;
+			yield return type.GetCustomAttribute<Android.App.ActivityAttribute>(false)?.Name;
+			yield return (type.Namespace ?? "").ToLowerInvariant() + "." + type.Name;
+		}
 	}
 
 	public class CastOptions : Java.Lang.Object

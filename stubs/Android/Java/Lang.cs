@@ -221,6 +221,6 @@ namespace Java.Lang
 		public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
 		/// <summary>Ends the process, as on the device.</summary>
-		public static void Exit(int status) => System.Environment.Exit(status);
+		public static void Exit(int status) => Android.Runtime.DeviceHost.ExitProcess(status);
 	}
 }

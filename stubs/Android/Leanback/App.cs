@@ -79,6 +79,7 @@ namespace Android.Support.V17.Leanback.App
 		public override void OnDestroyView()
 		{
 			base.OnDestroyView();
+			m_rows.Rows = null; // the rows let go of their adapters and item views
 			m_rows = null;
 		}
 	}
@@ -113,6 +114,7 @@ namespace Android.Support.V17.Leanback.App
 		public override void OnDestroyView()
 		{
 			base.OnDestroyView();
+			m_rows.Rows = null; // the rows let go of their adapters and item views
 			m_rows = null;
 		}
 	}
@@ -176,6 +178,7 @@ namespace Android.Support.V17.Leanback.App
 		public override void OnDestroyView()
 		{
 			base.OnDestroyView();
+			m_rows.Rows = null; // the rows let go of their adapters and item views
 			m_rows = null;
 			m_editor = null;
 		}
@@ -294,6 +297,7 @@ namespace Android.Support.V17.Leanback.App
 		public override void OnDestroyView()
 		{
 			base.OnDestroyView();
+			m_rows.Rows = null; // the rows let go of their adapters and item views
 			m_rows = null;
 		}
 	}

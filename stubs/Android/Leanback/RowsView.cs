@@ -14,14 +14,15 @@ namespace Android.Support.V17.Leanback.Widget
 {
 	/// <summary>
 	/// The rows of a browse, search, details or playback screen: for each row its header text, then one view per item
-	/// (made and bound by the item's presenter), or the row's actions as buttons. It is rebuilt when an adapter changes.
+	/// (made and bound by the item's presenter), or the row's actions as buttons. It is rebuilt when an adapter changes (an item still shown keeps its view).
 	/// Clicking an item calls the screen's item-clicked callback (DeviceHost.Select picks one by row and item).
 	/// </summary>
 	internal sealed class RowsView : LinearLayout
 	{
 		private static readonly ConditionalWeakTable<View, System.Action> s_itemClicks = new ConditionalWeakTable<View, System.Action>();
 		private readonly Action<Presenter.ViewHolder, Java.Lang.Object, RowPresenter.ViewHolder, Row> m_itemClicked;
-		private readonly List<(Presenter Presenter, Presenter.ViewHolder Holder)> m_bound = new List<(Presenter, Presenter.ViewHolder)>();
+		private readonly List<(Presenter Presenter, Java.Lang.Object Item, Presenter.ViewHolder Holder)> m_bound = new List<(Presenter, Java.Lang.Object, Presenter.ViewHolder)>();
+		private List<(Presenter Presenter, Java.Lang.Object Item, Presenter.ViewHolder Holder)> m_previous = new List<(Presenter, Java.Lang.Object, Presenter.ViewHolder)>();
 		private readonly List<ObjectAdapter> m_watched = new List<ObjectAdapter>();
 		private ObjectAdapter m_rows;
 		private bool m_rebuildPending;
@@ -68,13 +69,21 @@ namespace Android.Support.V17.Leanback.Widget
 			foreach (var adapter in m_watched)
 				adapter.Changed -= ScheduleRebuild;
 			m_watched.Clear();
-			foreach (var (presenter, holder) in m_bound)
+			m_previous = m_bound.ToList();
+			m_bound.Clear();
+			RemoveAllViews();
+			BuildRows();
+			// Views of items no longer shown are let go; the others were kept as they were.
+			foreach (var (presenter, _, holder) in m_previous)
 			{
 				presenter.OnViewDetachedFromWindow(holder);
 				presenter.OnUnbindViewHolder(holder);
 			}
-			m_bound.Clear();
-			RemoveAllViews();
+			m_previous.Clear();
+		}
+
+		private void BuildRows()
+		{
 			if (m_rows == null)
 				return;
 
@@ -128,9 +137,20 @@ namespace Android.Support.V17.Leanback.Widget
 		{
 			if (presenter == null)
 				return null;
+			// The same item under the same presenter keeps its view, bound and attached, as in a recycler view.
+			var kept = m_previous.FindIndex(x => x.Presenter == presenter && x.Item == item);
+			if (kept >= 0)
+			{
+				var holderKept = m_previous[kept].Holder;
+				m_previous.RemoveAt(kept);
+				m_bound.Add((presenter, item, holderKept));
+				holderKept.View.Parent?.RemoveView(holderKept.View);
+				parent.AddView(holderKept.View);
+				return holderKept.View;
+			}
 			var holder = presenter.OnCreateViewHolder(parent);
 			presenter.OnBindViewHolder(holder, item);
-			m_bound.Add((presenter, holder));
+			m_bound.Add((presenter, item, holder));
 			if (holder.View.Parent == null)
 				parent.AddView(holder.View);
 			presenter.OnViewAttachedToWindow(holder);

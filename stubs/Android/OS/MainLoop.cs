@@ -142,6 +142,7 @@ namespace Android.OS
 				{
 					LastException = ex;
 					Console.Error.WriteLine("FATAL EXCEPTION: main: " + ex);
+					Android.Runtime.AndroidEnvironment.RaiseUnhandled(ex);
 				}
 				finally
 				{

@@ -60,13 +60,13 @@ namespace Android.Runtime
 			return text.ToString();
 		});
 
-		/// <summary>Clicks the visible view with this id name (or else this text), or an options-menu item. Index picks
+		/// <summary>Clicks the visible view with this id name (or else this text), a link in a text by the link's text, or an options-menu item. Index picks
 		/// among several matches ("name[2]" also works). Returns false if nothing took the click.</summary>
 		public static bool Click(string target, int index = 0) => Input(() =>
 		{
 			var view = Find(target, ref index);
 			if (view == null)
-				return SelectMenuItem(target);
+				return ClickLink(target) || SelectMenuItem(target);
 			if (!view.Enabled)
 				return false;
 			if (view.Focusable)
@@ -236,6 +236,23 @@ namespace Android.Runtime
 			if (matches.Count == 0)
 				matches = views.Where(x => x is TextView text && string.Equals(text.ShownText.Trim(), target.Trim(), StringComparison.OrdinalIgnoreCase)).ToList();
 			return index < matches.Count ? matches[index] : null;
+		}
+
+		/// <summary>Clicks the link (clickable span of a shown text) whose own text is the target.</summary>
+		private static bool ClickLink(string target)
+		{
+			var root = ScreenRoot;
+			foreach (var text in root == null ? Enumerable.Empty<TextView>() : VisibleViews(root).OfType<TextView>())
+			{
+				var spanned = text.TextFormatted as Android.Text.ISpanned;
+				var span = text.ClickableSpans.FirstOrDefault(x => string.Equals(text.Text.Substring(spanned.GetSpanStart(x), spanned.GetSpanEnd(x) - spanned.GetSpanStart(x)).Trim(), target.Trim(), StringComparison.OrdinalIgnoreCase));
+				if (span != null)
+				{
+					span.OnClick(text);
+					return true;
+				}
+			}
+			return false;
 		}
 
 		private static bool SelectMenuItem(string target)

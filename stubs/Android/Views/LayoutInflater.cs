@@ -142,7 +142,7 @@ namespace Android.Views
 			var width = Attribute(element, "layout_width");
 			var height = Attribute(element, "layout_height");
 			if (width != null && height != null)
-				view.LayoutParameters = new ViewGroup.LayoutParams(ParseSize(width), ParseSize(height));
+				view.LayoutParameters = new ViewGroup.MarginLayoutParams(ParseSize(width), ParseSize(height));
 			if (view is TextView textView)
 			{
 				var text = Attribute(element, "text");

@@ -1,6 +1,7 @@
 // Stand-in for Android.Webkit of Mono.Android (stubs/Android): a web view that keeps the page it was given (no browser); not the real library.
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Android.Content;
 using Android.Graphics;
 using Android.OS;
@@ -56,10 +57,17 @@ namespace Android.Webkit
 			});
 		}
 
+		/// <summary>A page given as HTML data shows its body's text, as a person reads it; other pages their URL.</summary>
 		internal override void Describe(List<string> parts)
 		{
 			var url = Url ?? "";
-			parts.Add("url " + (url.Length > 80 ? url.Substring(0, 80) + "..." : url));
+			if (url.StartsWith("data:text/html", StringComparison.Ordinal))
+			{
+				var text = Regex.Replace(Regex.Replace(url.Substring(url.IndexOf(',') + 1), "<head>.*?</head>|<[^>]*>", " ", RegexOptions.Singleline), @"\s+", " ").Trim();
+				parts.Add("text \"" + (text.Length > 160 ? text.Substring(0, 160) + "..." : text) + "\"");
+			}
+			else
+				parts.Add("url " + (url.Length > 80 ? url.Substring(0, 80) + "..." : url));
 			base.Describe(parts);
 		}
 	}

@@ -185,6 +185,7 @@ namespace Android.Widget
 		{
 			Focusable = true;
 			Clickable = true;
+			Background = new Android.Graphics.Drawables.ColorDrawable(Color.White); // the theme's button background
 		}
 
 		public Button(Context context, IAttributeSet attrs)
@@ -192,6 +193,7 @@ namespace Android.Widget
 		{
 			Focusable = true;
 			Clickable = true;
+			Background = new Android.Graphics.Drawables.ColorDrawable(Color.White); // the theme's button background
 		}
 
 		protected Button(IntPtr javaReference, JniHandleOwnership transfer)

@@ -290,12 +290,17 @@ namespace Android.Widget
 		public RatingBar(Context context)
 			: base(context)
 		{
+			ProgressDrawable = NewStarLayers();
 		}
 
 		public RatingBar(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{
+			ProgressDrawable = NewStarLayers();
 		}
+
+		/// <summary>The stars are drawn in three layers: empty, secondary and filled.</summary>
+		private static Drawable NewStarLayers() => new LayerDrawable(new Drawable[] { new ColorDrawable(Color.Black), new ColorDrawable(Color.Black), new ColorDrawable(Color.White) });
 
 		public event EventHandler<RatingBarChangeEventArgs> RatingBarChange;
 

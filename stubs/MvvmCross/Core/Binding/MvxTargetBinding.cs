@@ -20,7 +20,8 @@ namespace MvvmCross.Binding.Bindings.Target
 		event EventHandler<MvxValueEventArgs<object>> ValueChanged;
 	}
 
-	/// <summary>Sets a property; an event named PropertyName + "Changed" on the target makes it two-way by default.</summary>
+	/// <summary>Sets a property; an event named PropertyName + "Changed" (or Android's + "Change", as CheckedChange) on the
+	/// target makes it two-way by default.</summary>
 	public class MvxPropertyTargetBinding : IMvxTargetBinding
 	{
 		private static readonly MethodInfo s_onTargetEvent = typeof(MvxPropertyTargetBinding).GetMethod(nameof(OnTargetEvent), BindingFlags.Instance | BindingFlags.NonPublic);
@@ -33,7 +34,7 @@ namespace MvvmCross.Binding.Bindings.Target
 		{
 			m_target = target;
 			m_property = property;
-			m_changedEvent = target.GetType().GetEvent(property.Name + "Changed");
+			m_changedEvent = target.GetType().GetEvent(property.Name + "Changed") ?? target.GetType().GetEvent(property.Name + "Change");
 			if (m_changedEvent != null)
 			{
 				m_handler = Delegate.CreateDelegate(m_changedEvent.EventHandlerType, this, s_onTargetEvent);

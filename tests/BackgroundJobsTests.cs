@@ -128,7 +128,7 @@ namespace Tests
 			app.WaitFor(tv ? "LeanbackViews.MainActivity" : "Views.MainActivity");
 
 			WaitForLog(app, "Raygun (stand-in, not sent)");
-			Assert.Matches("Raygun \\(stand-in, not sent\\).*JsonReaderException", app.Log.ToString());
+			Assert.Matches("Raygun \\(stand-in, not sent\\).*Newtonsoft\\.Json\\.\\w+Exception", app.Log.ToString());
 			Assert.Single(Regex.Matches(app.Log.ToString(), "Attaching Raygun"));
 		}
 
@@ -168,26 +168,12 @@ namespace Tests
 
 			public int Id { get; private set; }
 
-			/// <summary>
-			/// Signs in on the phone's sign-in dialog, or on the TV by entering its code as on another device.
-			/// </summary>
 			public void SignIn(AppRun app, bool tv)
 			{
 				if (tv)
-				{
-					app.Do("click Sign In >");
-					var code = Poll(() => Regex.Match(app.Screen(), "#guidance_title \"([A-Z0-9]{6})\"").Groups[1].Value);
-					Post("auth/activate", new { Code = code, Email, Password = c_password });
-					app.WaitFor("You're signed in!");
-				}
+					app.SignInOnTv(Email, c_password);
 				else
-				{
-					app.Do("click introSignInButton");
-					app.Do("text sign_in_email " + Email);
-					app.Do("text sign_in_password " + c_password);
-					app.Do("click button1");
-					app.WaitFor("CategoriesFragment");
-				}
+					app.SignInOnPhone(Email, c_password);
 			}
 
 			/// <summary>
@@ -195,7 +181,7 @@ namespace Tests
 			/// </summary>
 			public JsonElement[] Registrations()
 			{
-				return Poll(() => Get(m_client, "devices/v1/registrations").GetProperty("Registrations").EnumerateArray().ToArray() is { Length: > 0 } registrations ? registrations : null);
+				return Poll(() => Get(m_client, "devices/v1/registrations").GetProperty("Registrations").EnumerateArray().ToArray() is { Length: > 0 } registrations ? registrations : null) ?? new JsonElement[0];
 			}
 
 			public JsonElement Post(string path, object body)

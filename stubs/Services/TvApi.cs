@@ -44,6 +44,8 @@ namespace Services
             commerce.MapPost("processappstorereceipt", () => Error(StatusCodes.Status402PaymentRequired, "The receipt was not verified."));
             // Only tests call this: it gives a user a subscription or a store item as if billing had been paid.
             testing.MapPost("grants", Grant);
+            // Only tests call this: a user's ratings and whether each was shared.
+            testing.MapGet("ratings", GetRatingsOf);
             media.MapGet("{**name}", GetMedia);
         }
 
@@ -196,7 +198,12 @@ namespace Services
                     return Results.NotFound();
                 if (body.Rating < 1 || body.Rating > 5)
                     return Error(StatusCodes.Status400BadRequest, "A rating is from 1 to 5.");
-                GetViewer(userId).Ratings[itemId] = body.Rating;
+                var viewer = GetViewer(userId);
+                viewer.Ratings[itemId] = body.Rating;
+                if (body.ShareToTorbevex)
+                    viewer.SharedRatings.Add(itemId);
+                else
+                    viewer.SharedRatings.Remove(itemId);
                 return Results.StatusCode(StatusCodes.Status202Accepted);
             }
         }
@@ -280,6 +287,18 @@ namespace Services
                     return Results.Unauthorized();
                 var item = m_catalogue.Items.FirstOrDefault(x => x.License == c_store && x.ProductToken == body.ProductToken);
                 return Results.Json(new { Success = item != null && GetViewer(userId).Owned.Contains(item.Id) });
+            }
+        }
+
+        private IResult GetRatingsOf(string email)
+        {
+            var userId = m_accounts.FindUserId(email);
+            lock (m_lock)
+            {
+                if (userId == null)
+                    return Error(StatusCodes.Status404NotFound, "No user has this email.");
+                var viewer = GetViewer(userId);
+                return Results.Json(viewer.Ratings.Select(x => new { ItemId = x.Key, Rating = x.Value, Shared = viewer.SharedRatings.Contains(x.Key) }).ToList());
             }
         }
 
@@ -433,6 +452,7 @@ namespace Services
             public readonly List<string> Watchlist = new List<string>();
             public readonly Dictionary<string, ProgressEntry> Progress = new Dictionary<string, ProgressEntry>();
             public readonly Dictionary<string, int> Ratings = new Dictionary<string, int>();
+            public readonly HashSet<string> SharedRatings = new HashSet<string>();
             public readonly HashSet<string> Subscriptions = new HashSet<string>();
             public readonly HashSet<string> Owned = new HashSet<string>();
         }
@@ -461,6 +481,7 @@ namespace Services
         public sealed class RatingRequest
         {
             public int Rating { get; set; }
+            public bool ShareToTorbevex { get; set; }
         }
 
         public sealed class SelectManyRequest

@@ -198,7 +198,7 @@ namespace Torbevex.TVApp.Android.Views
 				m_nextButton.WeakSubscribe(nameof(m_nextButton.Click), OnNextClicked),
 				ViewModel.WeakSubscribe(() => ViewModel.HasNextVideo, OnHasNextVideoChanged),
 				ViewModel.WeakSubscribe(() => ViewModel.IsWorking, OnIsWorkingChanged),
-				ViewModel.WeakSubscribe(nameof(VideoViewModel.ErrorLoading), OnErrorLoading),
+				EventUtility.WeakSubscribe<VideoViewModel, EventArgs>(ViewModel, nameof(VideoViewModel.ErrorLoading), OnErrorLoading),
 				Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ClosedMessage>(OnRatingFragmentClosed),
 			};
 

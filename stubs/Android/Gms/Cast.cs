@@ -300,6 +300,7 @@ namespace Android.Gms.Cast.Framework
 				.FirstOrDefault() ?? throw new Java.Lang.RuntimeException("The manifest names no " + c_optionsProviderKey + ".");
 			var type = assemblies.SelectMany(GetTypes).FirstOrDefault(x => typeof(IOptionsProvider).IsAssignableFrom(x) && JavaNames(x).Contains(className))
 				?? throw new Java.Lang.RuntimeException("Cannot find the cast options provider " + className + ".");
+			Android.Util.Log.Info("CastContext", "options provider " + className);
 			return (IOptionsProvider)Activator.CreateInstance(type);
 		}
 

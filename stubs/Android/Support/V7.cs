@@ -152,7 +152,11 @@ namespace Android.Support.V7.Media
 
 		public IList<RouteInfo> Routes { get; } = new List<RouteInfo>();
 
-		public void AddCallback(MediaRouteSelector selector, Callback callback, int flags) => m_callbacks.Add(callback);
+		public void AddCallback(MediaRouteSelector selector, Callback callback, int flags)
+		{
+			Android.Util.Log.Debug("MediaRouter", "scanning for " + string.Join(", ", selector.Categories) + ": no routes");
+			m_callbacks.Add(callback);
+		}
 
 		public void RemoveCallback(Callback callback) => m_callbacks.Remove(callback);
 

@@ -32,41 +32,17 @@ namespace MvvmCross.Droid.Support.V17.Leanback.Fragments
 		{
 		}
 
-		public override void OnCreate(Bundle savedInstanceState)
-		{
-			MvxAndroidViewHelper.OnFragmentCreate(this, this, savedInstanceState);
-			base.OnCreate(savedInstanceState);
-		}
+		public override void OnCreate(Bundle savedInstanceState) => MvxAndroidViewHelper.OnFragmentCreate(this, savedInstanceState, base.OnCreate);
 
-		public override void OnStart()
-		{
-			base.OnStart();
-			ViewModel?.ViewAppearing();
-		}
+		public override void OnStart() => MvxAndroidViewHelper.OnStart(this, base.OnStart);
 
-		public override void OnResume()
-		{
-			base.OnResume();
-			ViewModel?.ViewAppeared();
-		}
+		public override void OnResume() => MvxAndroidViewHelper.OnResume(this, base.OnResume);
 
-		public override void OnPause()
-		{
-			ViewModel?.ViewDisappearing();
-			base.OnPause();
-		}
+		public override void OnPause() => MvxAndroidViewHelper.OnPause(this, base.OnPause);
 
-		public override void OnStop()
-		{
-			ViewModel?.ViewDisappeared();
-			base.OnStop();
-		}
+		public override void OnStop() => MvxAndroidViewHelper.OnStop(this, base.OnStop);
 
-		public override void OnDestroy()
-		{
-			MvxAndroidViewHelper.OnDestroy(this, ViewModel, true);
-			base.OnDestroy();
-		}
+		public override void OnDestroy() => MvxAndroidViewHelper.OnDestroy(this, base.OnDestroy);
 	}
 
 	/// <summary>A Leanback DetailsSupportFragment with a view model, as MvxFragment.</summary>
@@ -92,41 +68,17 @@ namespace MvvmCross.Droid.Support.V17.Leanback.Fragments
 		{
 		}
 
-		public override void OnCreate(Bundle savedInstanceState)
-		{
-			MvxAndroidViewHelper.OnFragmentCreate(this, this, savedInstanceState);
-			base.OnCreate(savedInstanceState);
-		}
+		public override void OnCreate(Bundle savedInstanceState) => MvxAndroidViewHelper.OnFragmentCreate(this, savedInstanceState, base.OnCreate);
 
-		public override void OnStart()
-		{
-			base.OnStart();
-			ViewModel?.ViewAppearing();
-		}
+		public override void OnStart() => MvxAndroidViewHelper.OnStart(this, base.OnStart);
 
-		public override void OnResume()
-		{
-			base.OnResume();
-			ViewModel?.ViewAppeared();
-		}
+		public override void OnResume() => MvxAndroidViewHelper.OnResume(this, base.OnResume);
 
-		public override void OnPause()
-		{
-			ViewModel?.ViewDisappearing();
-			base.OnPause();
-		}
+		public override void OnPause() => MvxAndroidViewHelper.OnPause(this, base.OnPause);
 
-		public override void OnStop()
-		{
-			ViewModel?.ViewDisappeared();
-			base.OnStop();
-		}
+		public override void OnStop() => MvxAndroidViewHelper.OnStop(this, base.OnStop);
 
-		public override void OnDestroy()
-		{
-			MvxAndroidViewHelper.OnDestroy(this, ViewModel, true);
-			base.OnDestroy();
-		}
+		public override void OnDestroy() => MvxAndroidViewHelper.OnDestroy(this, base.OnDestroy);
 	}
 
 	/// <summary>A Leanback SearchSupportFragment with a view model, as MvxFragment.</summary>
@@ -152,41 +104,17 @@ namespace MvvmCross.Droid.Support.V17.Leanback.Fragments
 		{
 		}
 
-		public override void OnCreate(Bundle savedInstanceState)
-		{
-			MvxAndroidViewHelper.OnFragmentCreate(this, this, savedInstanceState);
-			base.OnCreate(savedInstanceState);
-		}
+		public override void OnCreate(Bundle savedInstanceState) => MvxAndroidViewHelper.OnFragmentCreate(this, savedInstanceState, base.OnCreate);
 
-		public override void OnStart()
-		{
-			base.OnStart();
-			ViewModel?.ViewAppearing();
-		}
+		public override void OnStart() => MvxAndroidViewHelper.OnStart(this, base.OnStart);
 
-		public override void OnResume()
-		{
-			base.OnResume();
-			ViewModel?.ViewAppeared();
-		}
+		public override void OnResume() => MvxAndroidViewHelper.OnResume(this, base.OnResume);
 
-		public override void OnPause()
-		{
-			ViewModel?.ViewDisappearing();
-			base.OnPause();
-		}
+		public override void OnPause() => MvxAndroidViewHelper.OnPause(this, base.OnPause);
 
-		public override void OnStop()
-		{
-			ViewModel?.ViewDisappeared();
-			base.OnStop();
-		}
+		public override void OnStop() => MvxAndroidViewHelper.OnStop(this, base.OnStop);
 
-		public override void OnDestroy()
-		{
-			MvxAndroidViewHelper.OnDestroy(this, ViewModel, true);
-			base.OnDestroy();
-		}
+		public override void OnDestroy() => MvxAndroidViewHelper.OnDestroy(this, base.OnDestroy);
 	}
 
 	/// <summary>A Leanback GuidedStepSupportFragment with a view model, as MvxFragment.</summary>
@@ -212,41 +140,17 @@ namespace MvvmCross.Droid.Support.V17.Leanback.Fragments
 		{
 		}
 
-		public override void OnCreate(Bundle savedInstanceState)
-		{
-			MvxAndroidViewHelper.OnFragmentCreate(this, this, savedInstanceState);
-			base.OnCreate(savedInstanceState);
-		}
+		public override void OnCreate(Bundle savedInstanceState) => MvxAndroidViewHelper.OnFragmentCreate(this, savedInstanceState, base.OnCreate);
 
-		public override void OnStart()
-		{
-			base.OnStart();
-			ViewModel?.ViewAppearing();
-		}
+		public override void OnStart() => MvxAndroidViewHelper.OnStart(this, base.OnStart);
 
-		public override void OnResume()
-		{
-			base.OnResume();
-			ViewModel?.ViewAppeared();
-		}
+		public override void OnResume() => MvxAndroidViewHelper.OnResume(this, base.OnResume);
 
-		public override void OnPause()
-		{
-			ViewModel?.ViewDisappearing();
-			base.OnPause();
-		}
+		public override void OnPause() => MvxAndroidViewHelper.OnPause(this, base.OnPause);
 
-		public override void OnStop()
-		{
-			ViewModel?.ViewDisappeared();
-			base.OnStop();
-		}
+		public override void OnStop() => MvxAndroidViewHelper.OnStop(this, base.OnStop);
 
-		public override void OnDestroy()
-		{
-			MvxAndroidViewHelper.OnDestroy(this, ViewModel, true);
-			base.OnDestroy();
-		}
+		public override void OnDestroy() => MvxAndroidViewHelper.OnDestroy(this, base.OnDestroy);
 	}
 
 	/// <summary>A Leanback PlaybackSupportFragment with a view model, as MvxFragment.</summary>
@@ -272,40 +176,16 @@ namespace MvvmCross.Droid.Support.V17.Leanback.Fragments
 		{
 		}
 
-		public override void OnCreate(Bundle savedInstanceState)
-		{
-			MvxAndroidViewHelper.OnFragmentCreate(this, this, savedInstanceState);
-			base.OnCreate(savedInstanceState);
-		}
+		public override void OnCreate(Bundle savedInstanceState) => MvxAndroidViewHelper.OnFragmentCreate(this, savedInstanceState, base.OnCreate);
 
-		public override void OnStart()
-		{
-			base.OnStart();
-			ViewModel?.ViewAppearing();
-		}
+		public override void OnStart() => MvxAndroidViewHelper.OnStart(this, base.OnStart);
 
-		public override void OnResume()
-		{
-			base.OnResume();
-			ViewModel?.ViewAppeared();
-		}
+		public override void OnResume() => MvxAndroidViewHelper.OnResume(this, base.OnResume);
 
-		public override void OnPause()
-		{
-			ViewModel?.ViewDisappearing();
-			base.OnPause();
-		}
+		public override void OnPause() => MvxAndroidViewHelper.OnPause(this, base.OnPause);
 
-		public override void OnStop()
-		{
-			ViewModel?.ViewDisappeared();
-			base.OnStop();
-		}
+		public override void OnStop() => MvxAndroidViewHelper.OnStop(this, base.OnStop);
 
-		public override void OnDestroy()
-		{
-			MvxAndroidViewHelper.OnDestroy(this, ViewModel, true);
-			base.OnDestroy();
-		}
+		public override void OnDestroy() => MvxAndroidViewHelper.OnDestroy(this, base.OnDestroy);
 	}
 }

@@ -3,9 +3,7 @@ using System;
 using Android.App;
 using Android.OS;
 using MvvmCross.Base;
-using Android.Views;
 using MvvmCross.Binding.BindingContext;
-using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Views.Base;
 using MvvmCross.ViewModels;
 
@@ -65,63 +63,21 @@ namespace MvvmCross.Platforms.Android.Views
 		{
 		}
 
-		/// <summary>Inflates the layout and binds its MvxBind attributes to the view model.</summary>
-		public override void SetContentView(int layoutResID)
-		{
-			base.SetContentView(layoutResID);
-			var content = (ViewGroup)FindViewById(global::Android.Resource.Id.Content);
-			for (var index = 0; index < content.ChildCount; index++)
-				MvxAndroidBindingInflater.BindLayoutViews(this, content.GetChildAt(index));
-		}
+		public override void SetContentView(int layoutResID) => MvxAndroidViewHelper.SetContentView(this, layoutResID, base.SetContentView);
 
-		protected override void OnCreate(Bundle savedInstanceState)
-		{
-			base.OnCreate(savedInstanceState);
-			MvxAndroidViewHelper.OnActivityCreate(this, this, savedInstanceState);
-			CreateCalled?.Invoke(this, new MvxValueEventArgs<Bundle>(savedInstanceState));
-		}
+		protected override void OnCreate(Bundle savedInstanceState) => MvxAndroidViewHelper.OnActivityCreate(this, savedInstanceState, base.OnCreate, () => CreateCalled);
 
-		protected override void OnStart()
-		{
-			base.OnStart();
-			StartCalled?.Invoke(this, EventArgs.Empty);
-			ViewModel?.ViewAppearing();
-		}
+		protected override void OnStart() => MvxAndroidViewHelper.OnStart(this, base.OnStart, () => StartCalled);
 
-		protected override void OnResume()
-		{
-			base.OnResume();
-			ResumeCalled?.Invoke(this, EventArgs.Empty);
-			ViewModel?.ViewAppeared();
-		}
+		protected override void OnResume() => MvxAndroidViewHelper.OnResume(this, base.OnResume, () => ResumeCalled);
 
-		protected override void OnPause()
-		{
-			ViewModel?.ViewDisappearing();
-			PauseCalled?.Invoke(this, EventArgs.Empty);
-			base.OnPause();
-		}
+		protected override void OnPause() => MvxAndroidViewHelper.OnPause(this, base.OnPause, () => PauseCalled);
 
-		protected override void OnStop()
-		{
-			ViewModel?.ViewDisappeared();
-			StopCalled?.Invoke(this, EventArgs.Empty);
-			base.OnStop();
-		}
+		protected override void OnStop() => MvxAndroidViewHelper.OnStop(this, base.OnStop, () => StopCalled);
 
-		protected override void OnDestroy()
-		{
-			DestroyCalled?.Invoke(this, EventArgs.Empty);
-			MvxAndroidViewHelper.OnDestroy(this, ViewModel, IsFinishing);
-			base.OnDestroy();
-		}
+		protected override void OnDestroy() => MvxAndroidViewHelper.OnDestroy(this, base.OnDestroy, () => DestroyCalled);
 
-		protected override void OnSaveInstanceState(Bundle outState)
-		{
-			MvxAndroidViewHelper.OnActivitySaveInstanceState(this, outState);
-			SaveInstanceStateCalled?.Invoke(this, new MvxValueEventArgs<Bundle>(outState));
-			base.OnSaveInstanceState(outState);
-		}
+		protected override void OnSaveInstanceState(Bundle outState) => MvxAndroidViewHelper.OnActivitySaveInstanceState(this, outState, base.OnSaveInstanceState, () => SaveInstanceStateCalled);
 	}
 
 	/// <summary>The launcher activity: sets up MvvmCross (synchronously) and starts the app (IMvxAppStart).</summary>

@@ -67,41 +67,17 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
 			return MvxAndroidBindingInflater.BindingInflate(this, Activity, resourceId, viewGroup, attachToRoot);
 		}
 
-		public override void OnCreate(Bundle savedInstanceState)
-		{
-			MvxAndroidViewHelper.OnFragmentCreate(this, this, savedInstanceState);
-			base.OnCreate(savedInstanceState);
-		}
+		public override void OnCreate(Bundle savedInstanceState) => MvxAndroidViewHelper.OnFragmentCreate(this, savedInstanceState, base.OnCreate);
 
-		public override void OnStart()
-		{
-			base.OnStart();
-			ViewModel?.ViewAppearing();
-		}
+		public override void OnStart() => MvxAndroidViewHelper.OnStart(this, base.OnStart);
 
-		public override void OnResume()
-		{
-			base.OnResume();
-			ViewModel?.ViewAppeared();
-		}
+		public override void OnResume() => MvxAndroidViewHelper.OnResume(this, base.OnResume);
 
-		public override void OnPause()
-		{
-			ViewModel?.ViewDisappearing();
-			base.OnPause();
-		}
+		public override void OnPause() => MvxAndroidViewHelper.OnPause(this, base.OnPause);
 
-		public override void OnStop()
-		{
-			ViewModel?.ViewDisappeared();
-			base.OnStop();
-		}
+		public override void OnStop() => MvxAndroidViewHelper.OnStop(this, base.OnStop);
 
-		public override void OnDestroy()
-		{
-			MvxAndroidViewHelper.OnDestroy(this, ViewModel, true);
-			base.OnDestroy();
-		}
+		public override void OnDestroy() => MvxAndroidViewHelper.OnDestroy(this, base.OnDestroy);
 	}
 
 	/// <summary>A dialog fragment with a view model, as MvxFragment.</summary>
@@ -152,45 +128,17 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
 			return MvxAndroidBindingInflater.BindingInflate(this, Activity, resourceId, viewGroup, attachToRoot);
 		}
 
-		public override void OnCreate(Bundle savedInstanceState)
-		{
-			MvxAndroidViewHelper.OnFragmentCreate(this, this, savedInstanceState);
-			base.OnCreate(savedInstanceState);
-			CreateCalled?.Invoke(this, new MvxValueEventArgs<Bundle>(savedInstanceState));
-		}
+		public override void OnCreate(Bundle savedInstanceState) => MvxAndroidViewHelper.OnFragmentCreate(this, savedInstanceState, base.OnCreate, () => CreateCalled);
 
-		public override void OnStart()
-		{
-			base.OnStart();
-			StartCalled?.Invoke(this, EventArgs.Empty);
-			ViewModel?.ViewAppearing();
-		}
+		public override void OnStart() => MvxAndroidViewHelper.OnStart(this, base.OnStart, () => StartCalled);
 
-		public override void OnResume()
-		{
-			base.OnResume();
-			ViewModel?.ViewAppeared();
-		}
+		public override void OnResume() => MvxAndroidViewHelper.OnResume(this, base.OnResume);
 
-		public override void OnPause()
-		{
-			ViewModel?.ViewDisappearing();
-			base.OnPause();
-		}
+		public override void OnPause() => MvxAndroidViewHelper.OnPause(this, base.OnPause);
 
-		public override void OnStop()
-		{
-			ViewModel?.ViewDisappeared();
-			StopCalled?.Invoke(this, EventArgs.Empty);
-			base.OnStop();
-		}
+		public override void OnStop() => MvxAndroidViewHelper.OnStop(this, base.OnStop, () => StopCalled);
 
-		public override void OnDestroy()
-		{
-			DestroyCalled?.Invoke(this, EventArgs.Empty);
-			MvxAndroidViewHelper.OnDestroy(this, ViewModel, true);
-			base.OnDestroy();
-		}
+		public override void OnDestroy() => MvxAndroidViewHelper.OnDestroy(this, base.OnDestroy, () => DestroyCalled);
 
 		public override void OnSaveInstanceState(Bundle outState)
 		{

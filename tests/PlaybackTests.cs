@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Tests
@@ -119,7 +120,11 @@ namespace Tests
 			}
 			else
 			{
-				// The phone's rating bar rates at once, without the dialog.
+				// Opening the details shows the average and sends no rating; the person's change to
+				// the rating bar rates at once, without the dialog.
+				app.WaitFor("rating 4/5");
+				Task.Delay(500).Wait();
+				Assert.Equal("[]", RatingsOf(email));
 				app.Do("text ratingBar 3");
 			}
 

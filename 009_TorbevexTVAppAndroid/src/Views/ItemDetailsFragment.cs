@@ -234,12 +234,11 @@ namespace Torbevex.TVApp.Android.Views
 			UpdateRatingVisibility();
 		}
 
-		private void OnRatingBarChange(object sender, EventArgs e)
+		private void OnRatingBarChange(object sender, RatingBar.RatingBarChangeEventArgs e)
 		{
-			// A rating is published unless the user already gave this exact value. This stops a
-			// feedback loop when OnRatingChanged sets the bar programmatically. The cast
-			// truncates, so 3.5 is sent as 3.
-			if (!ViewModel.HasUserRating || ViewModel.Rating.CompareTo(m_ratingBar.Rating) != 0)
+			// Only a change the user made is published, not OnRatingChanged setting the bar
+			// programmatically. The cast truncates, so 3.5 is sent as 3.
+			if (e.FromUser)
 				Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new SetRatingMessage(this, ViewModel.Id, ViewModel.Title, (int) m_ratingBar.Rating, false));
 			UpdateRatingVisibility();
 		}

@@ -62,13 +62,15 @@ namespace Torbevex.TVApp.Android.Views
 		}
 
 		/// <summary>
-		/// Only closes when asked about an IntroViewModel, and then closes this activity's own view
-		/// model.
+		/// Only closes when asked about an IntroViewModel, and then finishes this activity, which
+		/// closes its own view model.
 		/// </summary>
 		public bool Close(IMvxViewModel viewModel)
 		{
-			return viewModel.GetType() == typeof(IntroViewModel)
-				&& Close(this.ViewModel);
+			if (viewModel.GetType() != typeof(IntroViewModel))
+				return false;
+			Finish();
+			return true;
 		}
 	}
 }

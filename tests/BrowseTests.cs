@@ -116,6 +116,45 @@ namespace Tests
 			Assert.DoesNotContain("My Watchlist", home);
 		}
 
+		[Fact]
+		public void BackFromThePhoneDetailsGoesHomeAndBackFromHomeLeavesTheApp()
+		{
+			using var app = StartOnHome(tv: false);
+			app.WaitFor("\"Live\"");
+			OpenFirstItem(app, tv: false);
+
+			app.Do("key back");
+			Assert.Contains("fragment: Torbevex.TVApp.Android.Views.CategoriesFragment", app.WaitFor("\"Live\""));
+			app.Do("key back");
+			Assert.Contains("activity: none", app.Screen());
+		}
+
+		[Fact]
+		public void AnotherItemAddedToTheWatchlistOnThePhoneLeavesTheFirstItemsButton()
+		{
+			var email = "browse-" + Guid.NewGuid().ToString("N") + "@example.com";
+			using var app = AppRun.Start(tv: false);
+			app.SignInOnPhone(email, "watch-1234");
+			app.WaitFor("Recently Watched");
+			OpenFirstItem(app, tv: false);
+			app.WaitFor("Add to Watchlist");
+
+			// A search from the details opens another item, which goes on the watchlist.
+			app.Do("click Search");
+			app.Do("text searchText the");
+			app.WaitFor("The Long Road");
+			app.Do("click title");
+			app.WaitFor("Add to Watchlist");
+			app.Do("click watchlistButton");
+			Assert.Contains("Remove from Watchlist", app.Screen());
+
+			app.Do("key back");
+			app.Do("key back");
+			var first = app.WaitFor("\"Morning Light\"");
+			Assert.Contains("Add to Watchlist", first);
+			Assert.DoesNotContain("Remove from Watchlist", first);
+		}
+
 		private static AppRun StartOnHome(bool tv)
 		{
 			var app = AppRun.Start(tv);

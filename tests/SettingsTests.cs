@@ -142,6 +142,37 @@ namespace Tests
 			Assert.Contains("#PriceText \"OWNED\"", app.WaitFor("OWNED"));
 		}
 
+		[Fact]
+		public void PhoneSettingsUnderThePrivacyPolicyTakeAPlusSubscriptionAndKidsModeClosesTheOpenDetails()
+		{
+			var email = NewEmail();
+			using var app = AppRun.Start(tv: false);
+			SignIn(app, tv: false, email);
+			app.WaitFor("\"Featured\"");
+
+			// An item's details, then settings and the privacy policy over them.
+			app.Do("click CoverImage");
+			Assert.Contains("ItemDetailsFragment", app.WaitFor("ItemDetailsFragment"));
+			app.Do("click Settings");
+			app.Do("click settingsPrivacyButton");
+			app.WaitFor("Privacy policy");
+
+			// Plus is paid elsewhere; the app reads the subscriptions again in the background when
+			// the network comes back.
+			Assert.Equal(204, AppRun.Post("testing/grants", "{\"Email\":\"" + email + "\",\"Subscription\":\"PLUS\"}"));
+			app.Do("network off");
+			app.Do("network on");
+			System.Threading.Thread.Sleep(3000);
+			app.Do("key back");
+			Assert.Contains("#SubscriptionTab", app.WaitFor("settingsKidsModeSwitch"));
+
+			// Kids mode turned on closes the item's details under settings.
+			app.Do("click settingsKidsModeSwitch");
+			app.Do("key back");
+			Assert.Contains("fragment: Torbevex.TVApp.Android.Views.CategoriesFragment", app.WaitFor("Stories for Kids"));
+			Assert.DoesNotContain("NullReferenceException", app.Log.ToString());
+		}
+
 		private static string NewEmail() => "settings-" + Guid.NewGuid().ToString("N").Substring(0, 12) + "@example.com";
 
 		private static void SignIn(AppRun app, bool tv, string email)

@@ -91,6 +91,7 @@ namespace Torbevex.TVApp.Android.Views
 			if (ViewModel.SubItemIds == null && ViewModel.Duration > 0)
 				m_progressBar.Visibility = ViewStates.Visible;
 
+			DisposableUtility.Dispose(ref m_disposables);
 			m_disposables = new Disposables
 			{
 				ViewModel.WeakSubscribe(() => ViewModel.GroupedSubItems, OnItemsChanged),
@@ -116,7 +117,7 @@ namespace Torbevex.TVApp.Android.Views
 			// view is rebuilt.
 			if (m_invalidated)
 			{
-				if (Activity.FragmentManager.BackStackEntryCount <= 0)
+				if (FragmentManager.BackStackEntryCount <= 0)
 					throw new AssertionError("Empty back stack while in ItemDetailsFragment");
 				FragmentManager.PopBackStack();
 				m_invalidated = false;
@@ -196,7 +197,9 @@ namespace Torbevex.TVApp.Android.Views
 
 		private void OnSetWatchlist(ItemWatchlistActionMessage message)
 		{
-			ViewModel.IsInWatchlist = message.Action == ItemWatchlistActionMessage.WatchlistAction.Add;
+			// Messages for other items are ignored, as in OnSetRating.
+			if (message.ItemId == ViewModel.Id)
+				ViewModel.IsInWatchlist = message.Action == ItemWatchlistActionMessage.WatchlistAction.Add;
 		}
 
 		private void OnRatingChanged(object sender, EventArgs e)
@@ -483,10 +486,11 @@ namespace Torbevex.TVApp.Android.Views
 					titleText.Text = item.EpisodeTitle;
 					durationText.Text = item.FormattedDuration;
 					progressBar.Progress = (int) (item.Progress * 100);
-					// The subscription goes into the fragment's shared Disposables. Every GetView
-					// call adds another one, and they are released only when the fragment is
-					// destroyed.
-					m_disposables.Add(item.WeakSubscribe(() => item.Progress, (sender, e) => progressBar.Progress = (int) (item.Progress * 100)));
+					// The subscription goes into the fragment's shared Disposables. It replaces the
+					// one from the position's previous view; the live ones are released when the
+					// fragment is destroyed.
+					m_rowSubscriptions.GetValueOrDefault(position)?.Dispose();
+					m_disposables.Add(m_rowSubscriptions[position] = item.WeakSubscribe(() => item.Progress, (sender, e) => progressBar.Progress = (int) (item.Progress * 100)));
 
 					playButton.Click += onClickPlayButton;
 
@@ -508,6 +512,7 @@ namespace Torbevex.TVApp.Android.Views
 			private readonly Disposables m_disposables;
 			private readonly Dictionary<int, SubItemGroup> m_groups;
 			private readonly Dictionary<int, SubItemViewModel> m_groupItems;
+			private readonly Dictionary<int, IDisposable> m_rowSubscriptions = new Dictionary<int, IDisposable>();
 			private readonly ItemDetailsViewModel m_parentViewModel;
 		}
 

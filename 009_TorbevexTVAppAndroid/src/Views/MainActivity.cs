@@ -131,7 +131,8 @@ namespace Torbevex.TVApp.Android.Views
 
 		public override void OnBackPressed()
 		{
-			SupportFragmentManager.PopBackStackImmediate();
+			if (!SupportFragmentManager.PopBackStackImmediate())
+				base.OnBackPressed();
 		}
 
 		private void OnBackStackChanged(object sender, EventArgs e)

@@ -37,9 +37,8 @@ namespace Torbevex.TVApp.Android.Views
 
 			var fragmentContainer = this.BindingInflate(Resource.Layout.SettingsFragment, container, false);
 
-			// Starts with the normal header colour; kids mode only recolours once IsKidsMode
-			// changes after the view is created.
-			fragmentContainer.SetBackgroundColor(new Color(ContextCompat.GetColor(Context, Resource.Color.relatedHeaderColor)));
+			// Starts with the kids or normal header colour; later IsKidsMode changes recolour it.
+			fragmentContainer.SetBackgroundColor(new Color(ContextCompat.GetColor(Context, ViewModel.IsKidsMode ? Resource.Color.tvapp_bg_kids : Resource.Color.relatedHeaderColor)));
 
 			m_subscriptions = new Disposables
 			{
@@ -74,9 +73,16 @@ namespace Torbevex.TVApp.Android.Views
 		}
 
 		/// <summary>
-		/// Subscriptions live until the fragment is destroyed, and the handlers use View, which is
-		/// only set while the view exists.
+		/// Subscriptions live only while the view exists, since the handlers use View; OnCreateView
+		/// subscribes again when the view is rebuilt, for example on returning from the back stack.
 		/// </summary>
+		public override void OnDestroyView()
+		{
+			base.OnDestroyView();
+
+			DisposableUtility.Dispose(ref m_subscriptions);
+		}
+
 		public override void OnDestroy()
 		{
 			base.OnDestroy();

@@ -59,7 +59,8 @@ namespace Torbevex.TVApp.Android.Views
 			recyclerView.SetAdapter(m_verticalAdapter);
 
 			// Weak subscriptions keep the view model from holding this fragment alive; they are
-			// disposed in OnDestroy, not OnDestroyView.
+			// disposed when the view is created again or in OnDestroy, not OnDestroyView.
+			DisposableUtility.Dispose(ref m_fragmentDisposables);
 			m_fragmentDisposables = new Disposables
 			{
 				ViewModel.WeakSubscribe(() => ViewModel.Items, OnVerticalItemsChanged),
@@ -146,10 +147,10 @@ namespace Torbevex.TVApp.Android.Views
 				var horizontalAdapter = (HorizontalAdapter)viewHolder.RecyclerView.GetAdapter();
 				horizontalAdapter.SetPositionInVerticalAdapter(position);
 				horizontalAdapter.SetItems(model.Items);
-				// A new subscription is added on each bind and is only released when the adapter
-				// is disposed, so scrolling back and forth accumulates subscriptions to the same
-				// category.
-				m_verticalDisposables.Add(model.WeakSubscribe(() => model.Items, OnHorizontalItemsChanged));
+				// Each bind replaces the row's subscription from its previous bind; the live ones
+				// are released when the adapter is disposed.
+				viewHolder.ItemsSubscription?.Dispose();
+				m_verticalDisposables.Add(viewHolder.ItemsSubscription = model.WeakSubscribe(() => model.Items, OnHorizontalItemsChanged));
 			}
 
 			public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
@@ -217,6 +218,7 @@ namespace Torbevex.TVApp.Android.Views
 			{
 				public TextView TitleView;
 				public RecyclerView RecyclerView;
+				public IDisposable ItemsSubscription;
 
 				public VerticalViewHolder(View view, TextView titleView, RecyclerView recyclerView) : base(view)
 				{

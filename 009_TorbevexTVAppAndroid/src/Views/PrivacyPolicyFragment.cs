@@ -30,6 +30,7 @@ namespace Torbevex.TVApp.Android.Views
 			m_webView = view.FindViewById<global::Android.Webkit.WebView>(Resource.Id.web_view);
 			m_progressBar = view.FindViewById<global::Android.Widget.ProgressBar>(Resource.Id.progress_bar);
 
+			DisposableUtility.Dispose(ref m_disposables);
 			m_disposables = new Disposables
 			{
 				ViewModel.WeakSubscribe(() => ViewModel.IsWorking, OnIsWorkingChanged),

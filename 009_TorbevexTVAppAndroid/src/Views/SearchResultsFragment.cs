@@ -58,8 +58,9 @@ namespace Torbevex.TVApp.Android.Views
 			m_searchResultsAdapter.SetItems(ViewModel.Items);
 			resultsRecyclerView.SetAdapter(m_searchResultsAdapter);
 
-			// Both subscriptions are weak and live until OnDestroy, not OnDestroyView, so they
-			// survive back-stack round trips.
+			// Both subscriptions are weak and live until the view is created again or OnDestroy,
+			// not OnDestroyView, so they survive back-stack round trips.
+			DisposableUtility.Dispose(ref m_fragmentDisposables);
 			m_fragmentDisposables = new Disposables
 			{
 				ViewModel.WeakSubscribe(() => ViewModel.Items, OnItemsChanged),

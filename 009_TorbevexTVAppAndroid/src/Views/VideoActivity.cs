@@ -295,6 +295,7 @@ namespace Torbevex.TVApp.Android.Views
 			m_seekBar.ProgressChanged -= SeekBar_ProgressChanged;
 			m_seekBar.StopTrackingTouch -= SeekBar_StopTrackingTouch;
 			DisposableUtility.Dispose(ref m_disposables);
+			m_orientationEventListener.Disable();
 
 			// The session listener is added only when the router is initialized, so it is removed
 			// under the same condition.
@@ -324,7 +325,7 @@ namespace Torbevex.TVApp.Android.Views
 			m_isWorking = true;
 			UpdateProgressBarVisibility();
 
-			if (m_castConnectionStatus != ConnectionStatus.Disconnected)
+			if (m_castConnectionStatus == ConnectionStatus.Disconnected)
 				m_videoView.Visibility = ViewStates.Visible;
 		}
 

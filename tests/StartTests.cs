@@ -1,3 +1,8 @@
+using System.Collections.Generic;
+using Libronix.Utility.Json;
+using MvvmCross.ViewModels;
+using Torbevex.TVApp.Core.ViewModels;
+using Torbevex.TVApp.Core.ViewModels.Main;
 using Xunit;
 
 namespace Tests
@@ -15,6 +20,22 @@ namespace Tests
 
 			Assert.Contains("activity: Torbevex.TVApp.Android." + intro, screen);
 			Assert.Contains("Watch, learn and grow", screen);
+		}
+
+		[Fact]
+		public void TheMainScreenKeepsTheFeatureRestoredFromItsSavedState()
+		{
+			var viewModel = new MainViewModel(new AllFeatures());
+
+			viewModel.ReloadState(new MvxBundle(new Dictionary<string, string> { ["feature"] = MainFeature.Settings.ToJson() }));
+			viewModel.Start();
+
+			Assert.Equal(MainFeature.Settings, viewModel.SelectedFeature.Feature);
+		}
+
+		private sealed class AllFeatures : IMainFeatureListProvider
+		{
+			public System.Collections.ObjectModel.ReadOnlyCollection<MainFeature> SupportedFeatures { get; } = new[] { MainFeature.Home, MainFeature.Settings, MainFeature.Search }.AsReadOnly();
 		}
 	}
 }

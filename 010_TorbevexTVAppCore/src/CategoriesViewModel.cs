@@ -64,11 +64,20 @@ namespace Torbevex.TVApp.Core
             base.Start();
 
             var authenticationManager = Mvx.IoCProvider.Resolve<AuthenticationManager>();
-            // This handler is added on every Start and is never removed.
-            authenticationManager.AuthenticationStateChanged += (s, e) => HandleAuthState(authenticationManager);
+            // The handler is kept so that a repeated Start replaces it and ViewDestroyed removes it.
+            authenticationManager.AuthenticationStateChanged -= m_authenticationStateChanged;
+            m_authenticationStateChanged = (s, e) => HandleAuthState(authenticationManager);
+            authenticationManager.AuthenticationStateChanged += m_authenticationStateChanged;
             HandleAuthState(authenticationManager);
 
             CheckNetworkConnectivity();
+        }
+
+        public override void ViewDestroyed(bool viewFinishing = true)
+        {
+            if (viewFinishing)
+                Mvx.IoCProvider.Resolve<AuthenticationManager>().AuthenticationStateChanged -= m_authenticationStateChanged;
+            base.ViewDestroyed(viewFinishing);
         }
 
         public async Task Load()
@@ -192,7 +201,8 @@ namespace Torbevex.TVApp.Core
                     var item = storeItem.Items.FirstOrDefault(x => x.Id == itemId);
                     // Replacing the product info with an empty one drops the SKU, so the item no
                     // longer needs a store product to be shown.
-                    item.ProductInfo = new ProductInfo();
+                    if (item != null)
+                        item.ProductInfo = new ProductInfo();
                 }
             }
         }
@@ -387,10 +397,9 @@ namespace Torbevex.TVApp.Core
             if (storeItems != null && m_items != null)
             {
                 var liveStreamCategoryIndex = m_items.FindIndex((x) => (x.Id == c_liveStreamCategoryId));
-                // With no categories loaded, lastCategoryIndex is forced to 1 so topIndex is 0
-                // rather than -1, but ElementAt(0) on an empty list still throws; the store row
-                // therefore relies on at least one category being present when products arrive.
-                var lastCategoryIndex = m_items.Count > 0 ? m_items.Count : 1;
+                // With no categories loaded, or the live stream category first, there is no row
+                // above the insertion point (topIndex is -1) and the store row is simply inserted.
+                var lastCategoryIndex = m_items.Count;
                 // The store row is placed just before the live stream category when it exists,
                 // otherwise at the end. Example: five categories with live stream at index 3 gives
                 // index 3, so the row directly above (index 2) is checked for an existing store
@@ -400,7 +409,7 @@ namespace Torbevex.TVApp.Core
 
                 // Reusing the store row found just above the insertion point keeps repeated
                 // product callbacks from inserting a second store row.
-                if (m_items.ElementAt(topIndex).Id.Equals(c_storeCategoryId))
+                if (topIndex >= 0 && m_items.ElementAt(topIndex).Id.Equals(c_storeCategoryId))
                 {
                     m_items.ElementAt(topIndex).Items = storeItems;
                 }
@@ -443,6 +452,7 @@ namespace Torbevex.TVApp.Core
         private MvxNamedNotifyPropertyChangedEventSubscription<NetworkConnectivityType> m_networkSubscription;
         private MvxSubscriptionToken m_reloadWatchlistSubscription;
         private MvxSubscriptionToken m_reloadRecentSubscription;
+        private EventHandler m_authenticationStateChanged;
 
         private INetworkConnectivityService m_networkConnectivityService;
         private AnalyticsService m_analyticsService;

@@ -60,9 +60,9 @@ namespace Torbevex.TVApp.Core.ViewModels
 		{
 			base.Start();
 
-			// Home is selected only when nothing is selected yet; First throws if Home is not
-			// supported.
-			if (SelectedViewModel == null)
+			// Home is selected only when nothing is selected yet (a restored feature is kept);
+			// First throws if Home is not supported.
+			if (SelectedFeature == null)
 				SelectFeature(m_features.First(x => x.Feature == MainFeature.Home));
 		}
 

@@ -28,7 +28,7 @@ namespace Torbevex.TVApp.Core.ViewModels
 		{
 			try
 			{
-				var httpClient = new HttpClient();
+				using var httpClient = new HttpClient();
 				using (StartWorking())
 				{
 					// ConfigureAwait(true) resumes on the calling context, so the working scopes

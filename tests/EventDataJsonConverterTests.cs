@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
 using Lorvinix.TouchPoints.Models.LogV2;
+using Lorvinix.TouchPoints.Models.Telemetry;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -17,6 +20,17 @@ namespace Tests
 
 			Assert.Contains("[{\"key\":\"item\",\"value\":\"7\"},{\"key\":\"seconds\",\"value\":30}]", json);
 			Assert.Equal(dto.Data, read.Data);
+		}
+
+		[Fact]
+		public void ATelemetryDataPointWithoutElapsedTimeReadsBack()
+		{
+			var point = new TelemetryDataPointDto { SessionId = Guid.NewGuid(), SequenceNumber = 0, Time = DateTimeOffset.UnixEpoch, Attributes = new JObject() };
+
+			var read = JsonConvert.DeserializeObject<TelemetryDataPointDto>(JsonConvert.SerializeObject(point));
+
+			Assert.Null(read.ElapsedMilliseconds);
+			Assert.Equal(point.SessionId, read.SessionId);
 		}
 	}
 }

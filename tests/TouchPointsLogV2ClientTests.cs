@@ -39,13 +39,14 @@ namespace Tests
 			using var server = new LoopbackServer().Reply(200, "0.5");
 			var client = new TouchPointsLogV2Client(server.BaseUri, new WebServiceRequestSettings { AuthorizationHeaderCreator = info => "OAuth " + info.Method, UserAgent = "App/3" });
 
-			client.GetConfiguration(new ApplicationPropertiesDto { RegistrationId = "r1", EventType = "telemetry" });
+			var configuration = client.GetConfiguration(new ApplicationPropertiesDto { RegistrationId = "r1", EventType = "telemetry" });
 
 			var request = server.Requests[0];
 			Assert.Equal("/api/getconfiguration", request.PathAndQuery);
 			Assert.Equal("OAuth POST", request.Headers["Authorization"]);
 			Assert.Equal("App/3", request.Headers["User-Agent"]);
 			Assert.Equal("r1", (string) JObject.Parse(request.Body)["RegistrationId"]);
+			Assert.Equal(0.5m, configuration.OK);
 		}
 	}
 }

@@ -1,7 +1,7 @@
 namespace Lorvinix.TouchPoints.V2.Client
 {
     /// <summary>
-    /// Shape of the getconfiguration reply. GetConfiguration does not return it.
+    /// Shape of the getconfiguration reply, which GetConfiguration returns.
     /// </summary>
     public sealed class GetConfigurationResponse
     {

@@ -19,7 +19,7 @@ namespace Lorvinix.TouchPoints.V2.Client
 
         /// <summary>
         /// Each method posts its DTO as JSON to a path relative to the base URI and waits for the
-        /// reply. The parsed reply is not passed back to the caller.
+        /// reply. Only GetConfiguration passes the parsed reply back to the caller.
         /// </summary>
         public void CreateEvents(EventWithRegistrationCollectionDto events) => CreateRequest<CreateEventResponse>("eventswithregistration").WithPostMethod().WithJsonContent(events).GetResponse();
 
@@ -29,7 +29,7 @@ namespace Lorvinix.TouchPoints.V2.Client
 
         public void CreateBatchedEvents(EventWithRegistrationCollectionDto events) => CreateRequest<CreateEventResponse>("batch").WithPostMethod().WithJsonContent(events).GetResponse();
 
-        public void GetConfiguration(ApplicationPropertiesDto applicationProperties) => CreateRequest<GetConfigurationResponse>("getconfiguration").WithPostMethod().WithJsonContent(applicationProperties).GetResponse();
+        public GetConfigurationResponse GetConfiguration(ApplicationPropertiesDto applicationProperties) => CreateRequest<GetConfigurationResponse>("getconfiguration").WithPostMethod().WithJsonContent(applicationProperties).GetResponse();
 
         /// <summary>
         /// Each client gets its own manager, so the cookie is not shared with containers used

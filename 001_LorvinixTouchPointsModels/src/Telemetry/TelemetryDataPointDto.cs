@@ -33,7 +33,7 @@ namespace Lorvinix.TouchPoints.Models.Telemetry
         /// <remarks>
         /// It is the difference between the previous data point's `Elapsed` value and this one.
         /// </remarks>
-        [JsonProperty("elapsed", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+        [JsonProperty("elapsed", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
         public long? ElapsedMilliseconds { get; set; }
 
         /// <summary>

@@ -260,9 +260,9 @@ namespace Lorvinix.Mobile.Accounts.ViewModels.Android
             }
             else
             {
-                // This expects a true state to have come before it; a false with no stored working
-                // dialog has nothing to dismiss.
-                m_workingDialog.Dismiss();
+                // A false with no stored working dialog (no true before it) has nothing to dismiss.
+                m_workingDialog?.Dismiss();
+                m_workingDialog = null;
             }
         }
     }

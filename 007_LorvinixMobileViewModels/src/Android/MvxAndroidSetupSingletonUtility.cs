@@ -10,7 +10,7 @@ namespace Lorvinix.Mobile.ViewModels.Android
     using global::MvvmCross.Platforms.Android.Core;
 
     /// <summary>
-    /// Serializes calls into MvvmCross setup initialization and retries until it succeeds.
+    /// Serializes calls into MvvmCross setup initialization and retries while another one is under way.
     /// </summary>
     public static class MvxAndroidSetupSingletonUtility
     {
@@ -77,6 +77,15 @@ namespace Lorvinix.Mobile.ViewModels.Android
                     // Any MvxException is treated as a collision with an initialization already
                     // under way and retried.
                     Log.Debug(Tag, "Caught MvxException, assuming it is 'Multiple initialize calls made': " + ex);
+                }
+                catch (Exception ex)
+                {
+                    // Any other failure ends the attempt: the queued callers get it too, and later
+                    // callers start a fresh attempt.
+                    var copy = s_awaitingInitializers;
+                    s_awaitingInitializers = null;
+                    Application.SynchronizationContext.Post(ignored => copy.ForEach(x => x.SetException(ex)), null);
+                    throw;
                 }
 
                 // Retries once per second with no upper limit.

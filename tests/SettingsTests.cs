@@ -33,6 +33,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ThePrivacyPolicyShowsTheLoadingErrorWhenTheServicesDoNotAnswer()
+		{
+			using var app = AppRun.Start(tv: false, debugEndpoints: false);
+			app.Do("click introSkipButton");
+			app.WaitFor("could not be loaded");
+			app.Do("click button1");
+			app.Do("click Settings");
+			app.Do("click settingsPrivacyButton");
+
+			Assert.Contains("The content could not be loaded. Please try again later.", app.WaitFor("could not be loaded"));
+		}
+
+		[Fact]
 		public void TvSettingsRowSignsInAndOffersNoKidsModeWithoutPlus()
 		{
 			using var app = AppRun.Start(tv: true);

@@ -22,7 +22,7 @@ namespace Torbevex.TVApp.Core.ViewModels
 
 		/// <summary>
 		/// Returns the policy text, or null after logging and alerting the user when a WebException
-		/// is caught; other exceptions propagate.
+		/// or an HttpRequestException is caught; other exceptions propagate.
 		/// </summary>
 		public async Task<string> GetPrivacyPolicyContentAsync()
 		{
@@ -37,7 +37,7 @@ namespace Torbevex.TVApp.Core.ViewModels
 						return await httpClient.GetStringAsync(m_privacyPolicyUrl).ConfigureAwait(true);
 				}
 			}
-			catch (Exception e) when (e is System.Net.WebException)
+			catch (Exception e) when (e is System.Net.WebException || e is HttpRequestException)
 			{
 				Log.Error("{0}", e);
 				Mvx.IoCProvider.Resolve<IUserInteraction>().Alert(OurResources.ErrorLoadingContent, null);

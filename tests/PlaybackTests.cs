@@ -69,6 +69,24 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void TheTvsNextEpisodeStartsFromItsBeginning()
+		{
+			using var app = AppRun.Start(tv: true);
+			app.Do("click Skip");
+			app.WaitFor("\"Series\"");
+			app.Do("select Series 0");
+			app.WaitFor("High Water");
+			Play(app, tv: true);
+			for (var i = 0; i < 3; i++)
+				app.Do("key fastforward");
+
+			app.Do("click Skip next");
+
+			var next = app.WaitFor("e2102.mp4 playing");
+			Assert.True(PlayedSeconds(next) < 10, next);
+		}
+
 		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]

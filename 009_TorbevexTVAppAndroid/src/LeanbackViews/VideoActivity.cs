@@ -322,7 +322,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 				// Resets the position so the next video starts from the beginning and the controls
 				// show zero until it is prepared.
 				m_position = 0;
-				UpdatePlaybackControlsPosition();
+				m_videoPlaybackFragment.CurrentPosition = m_position;
 				ViewModel.NextCommand.Execute();
 			}
 			else

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
 using Android.App;
@@ -52,13 +53,20 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 
 			SupportFragmentManager.BackStackChanged += OnBackStackChanged;
 
-			// After a restore the fragments already exist, so nothing is added or subscribed
-			// again.
+			// After a restore the intro fragment already exists, so it is found again rather than
+			// added; its choices are subscribed either way.
 			if (savedInstanceState == null)
 			{
 				m_introGuidedStepFragment = new IntroGuidedStepFragment();
 				global::Android.Support.V17.Leanback.App.GuidedStepSupportFragment.Add(SupportFragmentManager, m_introGuidedStepFragment);
+			}
+			else
+			{
+				m_introGuidedStepFragment = SupportFragmentManager.Fragments.OfType<IntroGuidedStepFragment>().FirstOrDefault();
+			}
 
+			if (m_introGuidedStepFragment != null)
+			{
 				m_disposables.Add(EventUtility.WeakSubscribe<IntroGuidedStepFragment>(m_introGuidedStepFragment, nameof(m_introGuidedStepFragment.SkipSelected), OnSkipSelected));
 				m_disposables.Add(EventUtility.WeakSubscribe<IntroGuidedStepFragment>(m_introGuidedStepFragment, nameof(m_introGuidedStepFragment.SignInSelected), OnSignInSelected));
 			}

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Timers;
 using Android.App;
@@ -150,8 +151,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 		}
 
 		/// <summary>
-		/// The code is fetched before polling starts, so the first tick already has a code to
-		/// check.
+		/// The code is requested as polling starts; ticks skip until it has arrived.
 		/// </summary>
 		private void AuthCode_OnReady(object sender, EventArgs e)
 		{
@@ -176,9 +176,10 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 		}
 
 		/// <summary>
-		/// Runs every 1.5 seconds off the UI thread. Once sign-in succeeds, later ticks do nothing,
-		/// so the user is set only once even if the timer keeps firing.
+		/// Runs every 1.5 seconds off the UI thread, one tick at a time. Once sign-in succeeds,
+		/// later ticks do nothing, so the user is set only once even if the timer keeps firing.
 		/// </summary>
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		private void AuthCodeTimer_Elapsed(object sender, ElapsedEventArgs e)
 		{
 			if (m_authSuccess)
@@ -188,8 +189,8 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			if (m_authCode == null)
 				return;
 
-			// A blocking network call on the timer thread; a slow reply can let another tick start
-			// before this one finishes.
+			// A blocking network call on the timer thread; a slow reply holds the next tick back
+			// until this one finishes.
 			var indirectAuthenticationResult = m_oAuthClient.GetAccessCredentialsForIndirectAuthenticationKey(m_authCode);
 			var userCredentials = indirectAuthenticationResult.Ok?.UserAccessCredentials;
 
@@ -230,13 +231,20 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 		}
 
 		/// <summary>
-		/// Runs synchronously despite the async signature. A failed request leaves the code null,
+		/// The request runs off the UI thread. A failed request is logged and leaves the code null,
 		/// which makes the timer skip its ticks until a new code is set.
 		/// </summary>
 		private async Task UpdateAuthCode()
 		{
-			var authKeyResponse = m_oAuthClient.CreateIndirectAuthenticationKey();
-			m_authCode = authKeyResponse.OK?.Key;
+			try
+			{
+				var authKeyResponse = await Task.Run(() => m_oAuthClient.CreateIndirectAuthenticationKey());
+				m_authCode = authKeyResponse.OK?.Key;
+			}
+			catch (WebServiceException ex)
+			{
+				Log.Error("{0}", ex);
+			}
 			// The display update must run on the main thread because this can be called from the
 			// timer thread.
 			m_mainThreadDispatcher.RequestMainThreadAction(UpdateAuthCodeDisplay);

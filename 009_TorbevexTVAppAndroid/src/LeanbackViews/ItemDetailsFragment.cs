@@ -118,10 +118,17 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			base.OnViewModelSet();
 			// Replaces the overview row built in OnCreate with one built for the new view model.
 			// This runs before the subscriptions are created, so the old row is not updated by
-			// them.
+			// them. If OnCreate ran without a view model, the row's presenter is registered here.
 			var rowAdapter = (ArrayObjectAdapter) Adapter;
 			if (rowAdapter != null)
 			{
+				if (m_detailsOverviewRowPresenter == null)
+				{
+					m_detailsOverviewRowPresenter = new FullWidthDetailsOverviewRowPresenter(new DetailsDescriptionPresenter(ViewModel, Resources));
+					m_detailsOverviewRowPresenter.BackgroundColor = new global::Android.Graphics.Color(ContextCompat.GetColor(Context, Resource.Color.TransparentCharcoal));
+					m_detailsOverviewRowPresenter.ActionClicked += OnActionClicked;
+					((ClassPresenterSelector) rowAdapter.PresenterSelector).AddClassPresenter(Java.Lang.Class.FromType(typeof(DetailsOverviewRow)), m_detailsOverviewRowPresenter);
+				}
 				rowAdapter.Clear();
 				rowAdapter.Add(CreateDetailsOverviewRow(ViewModel, Activity));
 			}
@@ -162,7 +169,9 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 
 		private void OnSetWatchlist(ItemWatchlistActionMessage message)
 		{
-			// Every watchlist message sets the flag, whatever item it names.
+			// Messages for other items are ignored, as in OnSetRating.
+			if (message.ItemId != ViewModel.Id)
+				return;
 			ViewModel.IsInWatchlist = message.Action == ItemWatchlistActionMessage.WatchlistAction.Add;
 			var index = m_actionAdapter.IndexOf(m_watchlistAction);
 			m_watchlistAction.Label1 = GetWatchlistText();
@@ -199,6 +208,10 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			var rowAdapter = (ArrayObjectAdapter) Adapter;
 			if (rowAdapter == null)
 				return;
+
+			// The rows of an earlier grouping are removed first so they are not shown twice.
+			foreach (var oldRow in Enumerable.Range(0, rowAdapter.Size()).Select(rowAdapter.Get).OfType<ListRow>().ToList())
+				rowAdapter.Remove(oldRow);
 
 			// Header ids count up from 0 in group order. A group with no key falls back to the
 			// episodes caption.
@@ -247,10 +260,10 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			{
 				// Only publishes the change. The label is updated when the message comes back
 				// through OnSetWatchlist, which also picks up changes made on other screens for
-				// the same item.
+				// the same item. A state not yet loaded counts as not in the watchlist.
 				Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(
 					new ItemWatchlistActionMessage(this, ViewModel.Id, 
-						ViewModel.IsInWatchlist.Value 
+						ViewModel.IsInWatchlist == true
 							? ItemWatchlistActionMessage.WatchlistAction.Remove
 							: ItemWatchlistActionMessage.WatchlistAction.Add));
 			}

@@ -181,6 +181,9 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			// Clearing and rebuilding every row is what makes the settings row stay last and keeps
 			// row ids equal to category indexes.
 			rootAdapter.Clear ();
+			// The subscriptions to the categories of an earlier build are released first.
+			DisposableUtility.Dispose (ref m_categoryDisposables);
+			m_categoryDisposables = new Disposables ();
 
 			int rowIndex = 0;
 
@@ -195,7 +198,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 				rootAdapter.Add (new ListRow (rowIndex, headerItem, itemAdapter));
 
 				// Add notifications
-				m_disposables.Add (infoViewModel.WeakSubscribe (() => infoViewModel.Items, OnCategoryInfoViewModelItemsChanged));
+				m_categoryDisposables.Add (infoViewModel.WeakSubscribe (() => infoViewModel.Items, OnCategoryInfoViewModelItemsChanged));
 
 				rowIndex++;
 			}
@@ -256,8 +259,10 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 		{
 			base.OnDestroy ();
 			DisposableUtility.Dispose (ref m_disposables);
+			DisposableUtility.Dispose (ref m_categoryDisposables);
 		}
 
 		private Disposables m_disposables;
+		private Disposables m_categoryDisposables;
 	}
 }

@@ -49,6 +49,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 				layout.LayoutParameters.Width = (int) (layout.LayoutParameters.Height * ((double) model.Width / (double) model.Height));
 				// The listener holds the ImageView, so the holder keeps the container to cancel it
 				// when the card is rebound or unbound.
+				holder.CoverImageContainer?.CancelRequest();
 				var imageContainer = m_imageLoader?.Get(model.CoverUrl, new ItemInfoImageListener(imageView));
 				holder.CoverImageContainer = imageContainer;
 				badgeView.Visibility = model.BadgeVisible ? ViewStates.Visible : ViewStates.Invisible;

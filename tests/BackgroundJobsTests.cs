@@ -35,18 +35,28 @@ namespace Tests
 			Assert.StartsWith("gcm:", registration.GetProperty("NotificationToken").GetString());
 		}
 
-		[Fact]
-		public void ASignInAfterStartingSignedInRegistersTheNewUser()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void ASignInAfterStartingSignedInRegistersTheNewUser(bool storedDeviceUnreadable)
 		{
 			var first = User.Create();
 			var second = User.Create();
 			var dataFolder = NewDataFolder();
 			using (var app = AppRun.Start(tv: false, dataFolder))
+			{
 				first.SignIn(app, tv: false);
+				first.Registrations();
+			}
+			// A stored device that can't be read ends the start's registration with an error.
+			if (storedDeviceUnreadable)
+				StoreUserSetting(dataFolder, first.Id, "DeviceServicesDevice", "{");
 
 			using (var app = AppRun.Start(tv: false, dataFolder))
 			{
 				app.WaitFor("CategoriesFragment");
+				if (storedDeviceUnreadable)
+					WaitForLog(app, "Error during initialization");
 				app.Do("click Settings");
 				app.Do("click settingsSignInOutButton");
 				app.Do("click button1");
@@ -121,7 +131,7 @@ namespace Tests
 		{
 			// A stored registration that can't be read fails the session start, which no code catches.
 			var dataFolder = NewDataFolder();
-			StoreSignedOutUserSetting(dataFolder, "DeviceServicesRegistration", "{");
+			StoreUserSetting(dataFolder, 0, "DeviceServicesRegistration", "{");
 			using var app = AppRun.Start(tv, dataFolder);
 
 			app.Do(tv ? "click Skip" : "click introSkipButton");
@@ -230,16 +240,16 @@ namespace Tests
 		private static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "tvapp-run-" + Guid.NewGuid().ToString("N"));
 
 		/// <summary>
-		/// Stores a value in the signed-out user's settings of another device's data folder.
+		/// Stores a value in a user's settings (0: signed out) of another device's data folder.
 		/// </summary>
-		private static void StoreSignedOutUserSetting(string dataFolder, string key, string value)
+		private static void StoreUserSetting(string dataFolder, int userId, string key, string value)
 		{
 			var home = Environment.GetEnvironmentVariable("HOME");
 			Directory.CreateDirectory(Path.Combine(dataFolder, "Documents"));
 			Environment.SetEnvironmentVariable("HOME", dataFolder);
 			try
 			{
-				using (var settings = new UserSettings(new SignedOutUserData()))
+				using (var settings = new UserSettings(new UserData(userId)))
 					settings.SetStringValue(key, value);
 			}
 			finally
@@ -248,9 +258,9 @@ namespace Tests
 			}
 		}
 
-		private sealed class SignedOutUserData : UserDataConnectorProviderFactory
+		private sealed class UserData(int userId) : UserDataConnectorProviderFactory
 		{
-			protected override IConnectorProviderFactory CreateConnectorProviderFactory() => ConnectorProviderFactory.CreateLocalStorageDatabaseFactory(Path.Combine("Users", "0"));
+			protected override IConnectorProviderFactory CreateConnectorProviderFactory() => ConnectorProviderFactory.CreateLocalStorageDatabaseFactory(Path.Combine("Users", userId.ToString()));
 		}
 
 		private static readonly HttpClient s_client = new HttpClient { BaseAddress = LocalServices.BaseUri };

@@ -120,7 +120,8 @@ namespace Lorvinix.Mobile.Accounts
         public async Task Register()
         {
             // Subscribes on every call, so later sign-ins and sign-outs update the registration;
-            // repeated calls add duplicate handlers.
+            // removing first keeps repeated calls from adding duplicate handlers.
+            m_authenticationManager.AuthenticationStateChanged -= OnAuthenticationStateChange;
             m_authenticationManager.AuthenticationStateChanged += OnAuthenticationStateChange;
             if (m_authenticationManager.IsSignedIn)
             {
@@ -226,10 +227,12 @@ namespace Lorvinix.Mobile.Accounts
             {
                 Log.Warn("Error registering device/application: {0}", exception);
             }
-
-            // Cleared before the retry check so the recursive DoRegister call is not rejected as
-            // already registering.
-            m_isRegistering = false;
+            finally
+            {
+                // Cleared before the retry check so the recursive DoRegister call is not rejected
+                // as already registering, and also when another exception ends the attempt.
+                m_isRegistering = false;
+            }
 
             if (m_needsReRegister)
             {

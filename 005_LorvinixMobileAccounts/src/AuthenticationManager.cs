@@ -429,6 +429,9 @@ namespace Lorvinix.Mobile.Accounts
 						// the field.
 						var userId = m_userAccessCredentials.UserId;
 						var user = await Task.Run(() => GetUser(userId), cancellationToken);
+						// A sign-out meanwhile has cancelled the source; the profile fetched then
+						// belongs to a user who is gone and is not written back.
+						cancellationToken.ThrowIfCancellationRequested();
 						// A partial response is rejected so the not-null Email column and the
 						// account store never receive nulls.
 						if (user == null || user.Id == null || user.Email == null || user.Email.Value == null)
@@ -447,9 +450,8 @@ namespace Lorvinix.Mobile.Accounts
 									"Email", user.Email.Value,
 									"UserInfo", JsonUtility.ToJson(user));
 
-								// The captured id and the current credentials are assumed to still
-								// match; ClearUser cancels the source, but the result of the await
-								// is not checked for cancellation here.
+								// The captured id and the current credentials still match: ClearUser
+								// cancels the source, and the result of the await is checked for it.
 								SaveUserAccount(user, m_userAccessCredentials, m_authCookie);
 
 								// store in memory
@@ -466,8 +468,9 @@ namespace Lorvinix.Mobile.Accounts
 					}
 
 					// Reset only on the non-cancelled path. When cancelled, ClearUser has already
-					// nulled it.
-					m_updateUserCancellationTokenSource = null;
+					// nulled it, and the field may now hold the source of a later refresh.
+					if (!cancellationToken.IsCancellationRequested)
+						m_updateUserCancellationTokenSource = null;
 				}
 				catch (OperationCanceledException)
 				{

@@ -194,11 +194,19 @@ namespace Lorvinix.Mobile.Accounts
 			public IConnector CreateConnector()
 			{
 				// Blocks while suspended; the counter tracks open connectors and is lowered when
-				// the wrapper ends.
+				// the wrapper ends, or at once when the inner provider fails to make one.
 				var connector = m_suspendedCondition.WhenNotSet(() =>
 				{
 					m_counter.Increment();
-					return m_connectorProvider.CreateConnector();
+					try
+					{
+						return m_connectorProvider.CreateConnector();
+					}
+					catch
+					{
+						m_counter.Decrement();
+						throw;
+					}
 				});
 
 				return new ConnectorWrapper(connector, () => m_counter.Decrement());

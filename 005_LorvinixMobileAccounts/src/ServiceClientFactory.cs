@@ -45,8 +45,8 @@ namespace Lorvinix.Mobile.Accounts
         
         public AccountServicesClient CreateAccountServicesClient()
         {
-            // Credentials are read once here; this dereference throws if the provider returns
-            // null, unlike AuthorizationHeaderCreator.
+            // Credentials are read once here; as in AuthorizationHeaderCreator, a provider that
+            // returns null leaves the client without them.
             var credentials = m_oauthCredentialsProvider();
             var settings = new AccountServicesClientSettings()
             {
@@ -60,10 +60,10 @@ namespace Lorvinix.Mobile.Accounts
 					    CookieManager = m_cookieManager,
 					    UserAgent = m_userAgent,
 				    },
-                ConsumerToken = credentials.ConsumerToken,
-                ConsumerSecret = credentials.ConsumerSecret,
-                AccessToken = credentials.AccessToken,
-                AccessSecret = credentials.AccessSecret,
+                ConsumerToken = credentials?.ConsumerToken,
+                ConsumerSecret = credentials?.ConsumerSecret,
+                AccessToken = credentials?.AccessToken,
+                AccessSecret = credentials?.AccessSecret,
                 Storefront = m_storefront
             };
 

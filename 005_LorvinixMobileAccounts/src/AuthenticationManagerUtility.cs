@@ -17,11 +17,13 @@ namespace Lorvinix.Mobile.Accounts
 		    }
 		    else
 		    {
-			    // The handler removes itself on the first AuthenticationStateChanged. That event
-			    // also fires on sign-out, so the action can run while not signed in.
+			    // The handler removes itself on the first AuthenticationStateChanged that leaves the
+			    // user signed in; that event also fires on sign-out, which it passes over.
 			    EventHandler eventHandler = null;
 			    eventHandler = (sender, e) =>
 			    {
+				    if (!authenticationManager.IsSignedIn)
+					    return;
 				    authenticationManager.AuthenticationStateChanged -= eventHandler;
 				    whenSignedInAction();
 			    };

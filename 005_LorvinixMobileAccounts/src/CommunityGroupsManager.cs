@@ -105,7 +105,7 @@ namespace Lorvinix.Mobile.Accounts
                     startIndex += groups.Count.Value;
 
                     Log.Debug("Loaded groups, current {0}, total {1}, has more {2}",
-                        m_groupsDictionary.Count - 1, groups.Total.Value, hasMore);
+                        m_groupsDictionary.Count, groups.Total.Value, hasMore);
                     
                     groupsUpdated = true;
                 }

@@ -142,14 +142,14 @@ namespace Lorvinix.Mobile.Accounts.Android
                             // m_notificationTokenLock stay blocked.
                             Monitor.Wait(registrationCompletionSource);
                             Log.Debug("Notification registration complete");
-                            // Unsubscribes only after a completed wait; when
-                            // RegisterPushServiceAsync returns false the handler stays attached.
-                            m_pushNotificationManager.RegistrationCompleted -= onRegistrationComplete;
                         }
                         else
                         {
                             Log.Debug("Could not initiate notification registration");
                         }
+                        // Unsubscribes after a completed wait, and also when
+                        // RegisterPushServiceAsync returns false.
+                        m_pushNotificationManager.RegistrationCompleted -= onRegistrationComplete;
                     }
                     // Still the loaded token when registration was not started or failed, with
                     // m_needsTokenRecheck left true so the next call tries again.
@@ -166,10 +166,13 @@ namespace Lorvinix.Mobile.Accounts.Android
 
         private void InitNotificationToken()
         {
-            m_notificationToken = LoadNotificationToken();
-            // A recheck is needed when no token was stored or the stored one was registered by a
-            // different app version, so an upgrade always registers again.
-            m_needsTokenRecheck = m_notificationToken.Token == null || m_notificationToken.RegisteredAppVersion != m_applicationInfo.ApplicationVersion;
+            lock (m_notificationTokenLock)
+            {
+                m_notificationToken = LoadNotificationToken();
+                // A recheck is needed when no token was stored or the stored one was registered by a
+                // different app version, so an upgrade always registers again.
+                m_needsTokenRecheck = m_notificationToken.Token == null || m_notificationToken.RegisteredAppVersion != m_applicationInfo.ApplicationVersion;
+            }
         }
 
         /// <summary>
@@ -218,12 +221,12 @@ namespace Lorvinix.Mobile.Accounts.Android
             // The raw Android ID is never sent; it is turned into a name-based UUID, which gives
             // the same UUID for the same Android ID on every run.
             result = androidId.IfNotNull((x) => UUID.NameUUIDFromBytes(Encoding.UTF8.GetBytes(x)).ToString());
-            if (androidId != null)
+            // The known bad value is only logged and not used, so devices reporting it do not
+            // share one hardware ID but get a random one below.
+            if (c_corruptAndroidId == androidId)
+                Log.Error("This device has the poisoned Android Device ID!");
+            else if (androidId != null)
             {
-                // The known bad value is only logged and still used, so all devices reporting it
-                // share one hardware ID.
-                if (c_corruptAndroidId == androidId)
-                    Log.Error("This device has the poisoned Android Device ID!");
                 Log.Info("Using system device id");
                 SaveHardwareUuidToPrefs(prefs, result);
                 return result;
@@ -231,7 +234,7 @@ namespace Lorvinix.Mobile.Accounts.Android
 
 
             // If we hit here, we couldn't get the hardware UUID, so generate a random one
-            Log.Warn("AndroidId was null -- this should only happen on emulators! Will generate a new one anyway...");
+            Log.Warn("AndroidId was null or bad -- this should only happen on emulators! Will generate a new one anyway...");
             Log.Info("Creating new device id");
             // A random UUID is persisted so later launches reuse it; clearing app data gives the
             // device a new ID.

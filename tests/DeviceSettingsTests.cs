@@ -89,6 +89,35 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SQLiteConnectorReaderBindsItsParametersAndATransactionFollowsARollback()
+		{
+			var factory = SQLiteConnectorProviderFactory.CreateLocalStorageDatabaseFactory("Connector");
+			using (var provider = factory.GetProviderForPath("Rollback.db", null, connector => true,
+				connector => connector.ExecuteNonQuery("create table Items (Id int primary key, Title text)"), null))
+			using (var connector = provider.CreateConnector())
+			using (connector.OpenConnection())
+			{
+				using (connector.BeginTransaction())
+					connector.ExecuteNonQuery("insert into Items (Id, Title) values (@Id, @Title)", "Id", 1, "Title", "dropped");
+				using (connector.BeginTransaction())
+				{
+					connector.ExecuteNonQuery("insert into Items (Id, Title) values (@Id, @Title)", "Id", 2, "Title", "kept");
+					connector.CommitTransaction();
+				}
+
+				using (var reader = connector.ExecuteReader("select Title from Items where Id = @Id; select count(*) from Items where Id <= @Id", "Id", 2))
+				{
+					Assert.True(reader.Read());
+					Assert.Equal("kept", reader.GetString(0));
+					Assert.True(reader.NextResult());
+					Assert.True(reader.Read());
+					Assert.Equal(1, reader.GetInt32(0));
+					reader.Close();
+				}
+			}
+		}
+
+		[Fact]
 		public void ADatabaseThatFailsValidationIsDroppedAndCreatedAgain()
 		{
 			var factory = SQLiteConnectorProviderFactory.CreateLocalStorageDatabaseFactory("Dropped");

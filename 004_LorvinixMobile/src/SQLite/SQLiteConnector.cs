@@ -63,7 +63,10 @@ namespace Lorvinix.Mobile.SQLite
 			return Libronix.Utility.Scope.Create(() =>
 			{
 				if (m_inTransaction)
+				{
+					m_inTransaction = false;
 					VerifyOk(raw.sqlite3_exec(m_db, "rollback transaction"));
+				}
 			});
 		}
 
@@ -432,15 +435,16 @@ namespace Lorvinix.Mobile.SQLite
 			m_statements = stmts.GetEnumerator();
 			m_parameterNamesAndValues = parameterNamesAndValues;
 
-			// The first statement is prepared here, so errors in the SQL show up when the reader
-			// is constructed.
-			m_statements.MoveNext();
+			// The first statement is prepared and bound here, so errors in the SQL show up when
+			// the reader is constructed.
+			if (m_statements.MoveNext() && m_parameterNamesAndValues != null)
+				SQLiteConnectorUtility.BindParameters(m_db, m_statements.Current, m_parameterNamesAndValues);
 		}
 
 		public void Close()
 		{
 			m_db = null;
-			m_statements.Current.Dispose();
+			m_statements?.Current.Dispose();
 			m_statements = null;
 			m_parameterNamesAndValues = null;
 		}
@@ -453,7 +457,11 @@ namespace Lorvinix.Mobile.SQLite
 		public bool NextResult()
 		{
 			m_statements.Current.Dispose();
-			return m_statements.MoveNext();
+			if (!m_statements.MoveNext())
+				return false;
+			if (m_parameterNamesAndValues != null)
+				SQLiteConnectorUtility.BindParameters(m_db, m_statements.Current, m_parameterNamesAndValues);
+			return true;
 		}
 
 		public bool Read()

@@ -118,6 +118,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AFileIsDeletedByTheRelativePathThatFindsIt()
+		{
+			var basePath = SQLiteConnectorProviderFactory.CreateLocalStorageDatabaseFactory("Deleted").BasePath;
+			Directory.CreateDirectory(basePath);
+			File.WriteAllText(Path.Combine(basePath, "old.db"), "");
+			Assert.True(Lorvinix.Mobile.IO.File.Exists("Deleted/old.db"));
+
+			Assert.True(Lorvinix.Mobile.IO.File.TryDelete("Deleted/old.db"));
+			Assert.False(Lorvinix.Mobile.IO.File.Exists("Deleted/old.db"));
+		}
+
+		[Fact]
 		public void ADatabaseThatFailsValidationIsDroppedAndCreatedAgain()
 		{
 			var factory = SQLiteConnectorProviderFactory.CreateLocalStorageDatabaseFactory("Dropped");

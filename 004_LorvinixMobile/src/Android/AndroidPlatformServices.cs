@@ -6,8 +6,7 @@ using Libronix.Utility.Data;
 namespace Lorvinix.Mobile.Android
 {
 	/// <summary>
-	/// Every path except the one in TryDeleteFile is resolved against the Personal folder when it
-	/// is relative.
+	/// Every path is resolved against the Personal folder when it is relative.
 	/// </summary>
 	class AndroidPlatformServices : PlatformServices
 	{
@@ -48,9 +47,7 @@ namespace Lorvinix.Mobile.Android
 
 		public override bool TryDeleteFile(string path)
 		{
-			// The path is passed through without ResolvePath, so a relative path here is taken
-			// against the process working directory.
-			return FileUtility.TryDelete(path);
+			return FileUtility.TryDelete(ResolvePath(path));
 		}
 
 		/// <summary>

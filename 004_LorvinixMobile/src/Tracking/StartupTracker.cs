@@ -61,17 +61,15 @@ namespace Lorvinix.Mobile.Tracking
         /// </summary>
         public long? StopTimer()
         {
-            // Returns null without raising TimerStopped when the timer was never started or has
-            // already been stopped.
-            if (m_stopwatch == null)
-                return null;
-
-            // ReSharper disable once InconsistentlySynchronizedField
             long elapsed;
             // Clearing the stopwatch under the lock makes a second stop return null instead of
             // reporting the same time twice.
             lock (m_lock)
             {
+                // Returns null without raising TimerStopped when the timer was never started or has
+                // already been stopped.
+                if (m_stopwatch == null)
+                    return null;
                 m_stopwatch.Stop();
                 elapsed = m_stopwatch.ElapsedMilliseconds;
                 m_stopwatch = null;

@@ -22,6 +22,10 @@ namespace Lorvinix.Mobile.Android
       catch (ArgumentException)
       {
       }
+      catch (Java.Lang.RuntimeException)
+      {
+        // UUID.FromString throws Java's IllegalArgumentException for text that is not hex.
+      }
       catch (NullReferenceException)
       {
       }

@@ -153,11 +153,11 @@ namespace Lorvinix.Mobile.Android.Views.Adapters
 					return false;
 
 				// Only BaseAdapter exposes IsEnabled. Rows of any other IAdapter count as
-				// disabled, and the walk moves on to the next section.
+				// disabled.
 				var baseAdapter = adapter as BaseAdapter;
 
-				if (baseAdapter != null && position < size)
-					return baseAdapter.IsEnabled(position - 1);
+				if (position < size)
+					return baseAdapter != null && baseAdapter.IsEnabled(position - 1);
 
 				// otherwise jump into next section
 				position -= size;

@@ -52,7 +52,7 @@ namespace Lorvinix.Mobile
 			lock (m_lock)
 			{
 				// Cancelling the previous delay stops its continuation, which only runs on
-				// RanToCompletion.
+				// RanToCompletion and not once its token is cancelled, even if already queued.
 				m_cancellationTokenSource?.Cancel();
 				m_cancellationTokenSource = new CancellationTokenSource();
 				Task.Delay(m_intervalMilliseconds, m_cancellationTokenSource.Token).ContinueWith(task =>
@@ -67,7 +67,7 @@ namespace Lorvinix.Mobile
 						// Rethrown after logging so the continuation task still ends faulted.
 						throw;
 					}
-				}, CancellationToken.None, TaskContinuationOptions.OnlyOnRanToCompletion | TaskContinuationOptions.ExecuteSynchronously, m_scheduler);
+				}, m_cancellationTokenSource.Token, TaskContinuationOptions.OnlyOnRanToCompletion | TaskContinuationOptions.ExecuteSynchronously, m_scheduler);
 			}
 		}
 

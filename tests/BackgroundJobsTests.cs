@@ -244,18 +244,11 @@ namespace Tests
 		/// </summary>
 		private static void StoreUserSetting(string dataFolder, int userId, string key, string value)
 		{
-			var home = Environment.GetEnvironmentVariable("HOME");
-			Directory.CreateDirectory(Path.Combine(dataFolder, "Documents"));
-			Environment.SetEnvironmentVariable("HOME", dataFolder);
-			try
+			TestDevice.InDataFolder(dataFolder, () =>
 			{
 				using (var settings = new UserSettings(new UserData(userId)))
 					settings.SetStringValue(key, value);
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("HOME", home);
-			}
+			});
 		}
 
 		private sealed class UserData(int userId) : UserDataConnectorProviderFactory

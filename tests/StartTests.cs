@@ -25,17 +25,12 @@ namespace Tests
 		[Fact]
 		public void TheMainScreenKeepsTheFeatureRestoredFromItsSavedState()
 		{
-			var viewModel = new MainViewModel(new AllFeatures());
+			var viewModel = new MainViewModel(new Torbevex.TVApp.Android.PlatformMainFeatureListProvider());
 
 			viewModel.ReloadState(new MvxBundle(new Dictionary<string, string> { ["feature"] = MainFeature.Settings.ToJson() }));
 			viewModel.Start();
 
 			Assert.Equal(MainFeature.Settings, viewModel.SelectedFeature.Feature);
-		}
-
-		private sealed class AllFeatures : IMainFeatureListProvider
-		{
-			public System.Collections.ObjectModel.ReadOnlyCollection<MainFeature> SupportedFeatures { get; } = new[] { MainFeature.Home, MainFeature.Settings, MainFeature.Search }.AsReadOnly();
 		}
 	}
 }

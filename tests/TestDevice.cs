@@ -36,6 +36,18 @@ namespace Tests
 		/// </summary>
 		public static void SetEndpointKind(string dataFolder, string kind)
 		{
+			InDataFolder(dataFolder, () =>
+			{
+				using (var settings = new DeviceSettings(new LocalDeviceDataConnectorProviderFactory()))
+					settings.SetStringValue(DeviceSettings.KeyServiceEndpointKind, kind);
+			});
+		}
+
+		/// <summary>
+		/// Runs the action with another device's data folder as the app's home folder.
+		/// </summary>
+		public static void InDataFolder(string dataFolder, Action action)
+		{
 			lock (s_lock)
 			{
 				var home = Environment.GetEnvironmentVariable("HOME");
@@ -43,8 +55,7 @@ namespace Tests
 				Environment.SetEnvironmentVariable("HOME", dataFolder);
 				try
 				{
-					using (var settings = new DeviceSettings(new LocalDeviceDataConnectorProviderFactory()))
-						settings.SetStringValue(DeviceSettings.KeyServiceEndpointKind, kind);
+					action();
 				}
 				finally
 				{

@@ -80,19 +80,19 @@ namespace Lorvinix.Mobile
 		/// </summary>
 		private void FillFromString(string query, bool urlencoded)
 		{
-			int num = (query != null) ? query.Length : 0;
-			for (int i = 0; i < num; i++)
+			int length = (query != null) ? query.Length : 0;
+			for (int i = 0; i < length; i++)
 			{
-				int num2 = i;
-				int num3 = -1;
-				while (i < num)
+				int start = i;
+				int equalsIndex = -1;
+				while (i < length)
 				{
 					char ch = query[i];
 					if (ch == '=')
 					{
-						if (num3 < 0)
+						if (equalsIndex < 0)
 						{
-							num3 = i;
+							equalsIndex = i;
 						}
 					}
 					else if (ch == '&')
@@ -102,28 +102,28 @@ namespace Lorvinix.Mobile
 					i++;
 				}
 				string name = null;
-				string str2 = null;
-				if (num3 >= 0)
+				string value = null;
+				if (equalsIndex >= 0)
 				{
-					name = query.Substring(num2, num3 - num2);
-					str2 = query.Substring(num3 + 1, (i - num3) - 1);
+					name = query.Substring(start, equalsIndex - start);
+					value = query.Substring(equalsIndex + 1, (i - equalsIndex) - 1);
 				}
 				else
 				{
 					// No '=' means the whole segment is the value with a null key; "a&&b" yields
 					// an empty middle entry.
-					str2 = query.Substring(num2, i - num2);
+					value = query.Substring(start, i - start);
 				}
 				if (urlencoded)
 				{
-					Add(name == null ? null : System.Uri.UnescapeDataString(name), System.Uri.UnescapeDataString(str2));
+					Add(name == null ? null : System.Uri.UnescapeDataString(name), System.Uri.UnescapeDataString(value));
 				}
 				else
 				{
-					Add(name, str2);
+					Add(name, value);
 				}
 				// A trailing '&' adds a final (null, "") pair so the empty last segment is kept.
-				if ((i == (num - 1)) && (query[i] == '&'))
+				if ((i == (length - 1)) && (query[i] == '&'))
 				{
 					Add(null, string.Empty);
 				}
@@ -165,12 +165,12 @@ namespace Lorvinix.Mobile
 				return string.Empty;
 			}
 			StringBuilder builder = new StringBuilder();
-			foreach (HttpValue allKeys in this)
+			foreach (HttpValue pair in this)
 			{
-				string key = allKeys.Key;
+				string key = pair.Key;
 				if ((excludeKeys == null) || !excludeKeys.Contains(key))
 				{
-					string str2 = allKeys.Value;
+					string value = pair.Value;
 					if (urlencoded && key != null)
 					{
 						key = System.Uri.EscapeDataString(key);
@@ -180,13 +180,13 @@ namespace Lorvinix.Mobile
 						builder.Append('&');
 					}
 					builder.Append((key != null) ? (key + "=") : string.Empty);
-					if (!string.IsNullOrEmpty(str2))
+					if (!string.IsNullOrEmpty(value))
 					{
 						if (urlencoded)
 						{
-							str2 = System.Uri.EscapeDataString(str2);
+							value = System.Uri.EscapeDataString(value);
 						}
-						builder.Append(str2);
+						builder.Append(value);
 					}
 				}
 			}

@@ -13,11 +13,11 @@ namespace Lorvinix.Mobile.Android
 		public static void RebootApp()
 		{
 			var ctx = global::Android.App.Application.Context;
-			var mStartActivity = ctx.PackageManager.GetLaunchIntentForPackage(ctx.ApplicationContext.PackageName);
+			var startIntent = ctx.PackageManager.GetLaunchIntentForPackage(ctx.ApplicationContext.PackageName);
 			// CancelCurrent replaces any pending restart intent left by an earlier call.
-			var mPendingIntentId = PendingIntent.GetActivity(ctx, 0, mStartActivity, PendingIntentFlags.CancelCurrent);
+			var restartIntent = PendingIntent.GetActivity(ctx, 0, startIntent, PendingIntentFlags.CancelCurrent);
 			var mgr = (AlarmManager)ctx.GetSystemService(Context.AlarmService);
-			mgr.Set(AlarmType.Rtc, JavaSystem.CurrentTimeMillis() + 1000, mPendingIntentId);
+			mgr.Set(AlarmType.Rtc, JavaSystem.CurrentTimeMillis() + 1000, restartIntent);
 			JavaSystem.Exit(0);
 		}
 	}

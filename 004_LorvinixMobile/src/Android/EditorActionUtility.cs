@@ -8,9 +8,9 @@ namespace Lorvinix.Mobile.Android
   {
     public static bool HandleEnterKey(ImeAction action, KeyEvent keyEvent, Action fn)
     {
-      bool emailActionCheck = action == ImeAction.Done;
+      bool doneActionCheck = action == ImeAction.Done;
       bool multiLineEnterKeyCheck = action == ImeAction.ImeNull && !keyEvent.IsCanceled && keyEvent.KeyCode == Keycode.Enter;
-      if (emailActionCheck || multiLineEnterKeyCheck)
+      if (doneActionCheck || multiLineEnterKeyCheck)
       {
         if (!multiLineEnterKeyCheck || keyEvent.Action == KeyEventActions.Up)
         {

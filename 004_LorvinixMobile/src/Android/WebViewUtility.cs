@@ -62,7 +62,7 @@ namespace Lorvinix.Mobile.Android
         foreach (var uriCookie in cookies)
         {
           var domain = uriCookie.Cookie.Domain;
-          if ((int) global::Android.OS.Build.VERSION.SdkInt >= ((int) global::Android.OS.BuildVersionCodes.JellyBean))
+          if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.JellyBean)
           {
             if (!domain.StartsWith('.'))
             {

@@ -20,7 +20,7 @@ namespace Lorvinix.Mobile
 		public string GetKind()
 		{
 			// Cached after the first read; "Secure" is used when nothing is stored.
-			return m_kind ?? (m_kind = m_settings.GetStringValue(DeviceSettings.KeyServiceEndpointKind, "Secure"));
+			return m_kind ?? (m_kind = m_settings.GetStringValue(DeviceSettings.KeyServiceEndpointKind, ServiceEndpointUtility.EndpointKindSecure));
 		}
 
 		public void SetKind(string value)

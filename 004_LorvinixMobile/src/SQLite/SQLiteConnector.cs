@@ -151,8 +151,7 @@ namespace Lorvinix.Mobile.SQLite
 						var type = raw.sqlite3_column_type(stmt, 0);
 						if (type != raw.SQLITE_NULL)
 						{
-							var t = typeof(T);
-							value = (T)SQLiteConnectorUtility.GetColumn(stmt, 0, t);
+							value = (T)SQLiteConnectorUtility.GetColumn(stmt, 0, typeof(T));
 						}
 						// Breaking here leaves any later statements unprepared and unexecuted.
 						break;

@@ -235,23 +235,23 @@ namespace Lorvinix.Mobile.Android.Views.Adapters
 		public int GetAbsolutePosition(int position, IAdapter targetAdapter)
 		{
 			// This accumulates the absolute row count, headers included.
-			int sectionId = 0;
+			int rowOffset = 0;
 
 			foreach (var sectionKey in m_sections.Keys)
 			{
 				// Each header takes up one
-				sectionId++;
+				rowOffset++;
 
 				var adapter = m_sections[sectionKey];
 				// The position within the target is not range-checked. If no section matches, the
 				// total row count (Count) is returned.
 				if (adapter.Equals(targetAdapter))
-					return sectionId + position;
+					return rowOffset + position;
 
-				sectionId += adapter.Count;
+				rowOffset += adapter.Count;
 			}
 
-			return sectionId;
+			return rowOffset;
 		}
 
 		/// <summary>
@@ -259,12 +259,12 @@ namespace Lorvinix.Mobile.Android.Views.Adapters
 		/// </summary>
 		public int GetAbsolutePosition(object item)
 		{
-			var sectionId = 0;
+			var rowOffset = 0;
 
 			foreach (var sectionKey in m_sections.Keys)
 			{
 				// Each header takes up one
-				sectionId++;
+				rowOffset++;
 
 				var adapter = m_sections[sectionKey];
 				for (var i = 0; i < adapter.Count; i++)
@@ -273,10 +273,10 @@ namespace Lorvinix.Mobile.Android.Views.Adapters
 					// Equals is called on each sub-adapter's item, so the first matching item in
 					// section order wins.
 					if (adapterItem.Equals(item))
-						return sectionId + i;
+						return rowOffset + i;
 				}
 
-				sectionId += adapter.Count;
+				rowOffset += adapter.Count;
 			}
 
 			return InvalidPosition;

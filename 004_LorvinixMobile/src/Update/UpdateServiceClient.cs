@@ -27,8 +27,8 @@ namespace Lorvinix.Mobile.Update
         {
             // The channel name replaces {channel} in the pattern to form the request address.
             Uri uri = UriUtility.FromPattern(m_channelUriPattern, new { channel = channelName });
-            var client = new AutoWebServiceRequest<GetChannelResponse>(uri);
-            GetChannelResponse response = await client.GetResponseAsync();
+            var request = new AutoWebServiceRequest<GetChannelResponse>(uri);
+            GetChannelResponse response = await request.GetResponseAsync();
             // Only a successful response carries a channel; when the response has no OK payload
             // the result is null, which callers treat as nothing to report.
             return response.OK;

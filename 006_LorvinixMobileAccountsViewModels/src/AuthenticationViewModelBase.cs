@@ -87,12 +87,12 @@ namespace Lorvinix.Mobile.Accounts.ViewModels
 		protected override void InitFromBundle(IMvxBundle parameters)
 		{
 			base.InitFromBundle(parameters);
-			string param;
-			// A missing key leaves param null; null or empty values keep any existing
+			string emailAddress;
+			// A missing key leaves emailAddress null; null or empty values keep any existing
 			// EmailAddress.
-			parameters.Data.TryGetValue(c_emailAddressParameterKey, out param);
-			if (!StringUtility.IsNullOrEmpty(param))
-				EmailAddress = param;
+			parameters.Data.TryGetValue(c_emailAddressParameterKey, out emailAddress);
+			if (!StringUtility.IsNullOrEmpty(emailAddress))
+				EmailAddress = emailAddress;
 		}
 
 		#endregion
@@ -262,7 +262,7 @@ namespace Lorvinix.Mobile.Accounts.ViewModels
 			}
 		}
 
-		private void OnConnectivityPropertyChanged(object s, System.ComponentModel.PropertyChangedEventArgs e)
+		private void OnConnectivityPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 		{
 			SetConnectivityType(m_connectivityService.ConnectivityType);
 		}

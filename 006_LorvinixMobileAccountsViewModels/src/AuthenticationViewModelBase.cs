@@ -224,7 +224,7 @@ namespace Lorvinix.Mobile.Accounts.ViewModels
 			}
 			else
 			{
-				// Only AlreadyAssociatedWithAnotherUser gets its own message; every other failure
+				// Only FailureCannotChangeUsers gets its own message; every other failure
 				// shows the incorrect-credentials text.
 				var message = result == AuthenticateResult.FailureCannotChangeUsers
 					? OurResources.SignInFailedCannotChangeUsers

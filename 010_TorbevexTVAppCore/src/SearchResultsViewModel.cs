@@ -146,8 +146,8 @@ namespace Torbevex.TVApp.Core
 								{
 									Id = x.Id,
 									Title = x.Title,
-									Width = x.Covers?.Select(width => width.Width).FirstOrDefault() ?? default,
-									Height = x.Covers?.Select(height => height.Height).FirstOrDefault() ?? default,
+									Width = x.Covers?.Select(cover => cover.Width).FirstOrDefault() ?? default,
+									Height = x.Covers?.Select(cover => cover.Height).FirstOrDefault() ?? default,
 									Description = x.Description,
 									Duration = x.Duration ?? default,
 									CoverUrl = x.Covers?.Select(cover => cover.Url).FirstOrDefault() ?? null,

@@ -32,8 +32,8 @@ namespace Torbevex.TVApp.Core.ViewModels
 			{
 				Id = item.Id,
 				Title = item.Title,
-				Width = item.Covers?.Select(width => width.Width).FirstOrDefault() ?? 0,
-				Height = item.Covers?.Select(height => height.Height).FirstOrDefault() ?? 0,
+				Width = item.Covers?.Select(cover => cover.Width).FirstOrDefault() ?? 0,
+				Height = item.Covers?.Select(cover => cover.Height).FirstOrDefault() ?? 0,
 				Description = item.Description,
 				Duration = item.Duration ?? 0,
 				CoverUrl = item.Covers?.Select(cover => cover.Url).FirstOrDefault(),

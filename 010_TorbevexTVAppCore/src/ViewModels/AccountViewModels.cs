@@ -1,3 +1,0 @@
-namespace Torbevex.TVApp.Core.ViewModels
-{
-}

@@ -17,7 +17,7 @@ namespace Torbevex.TVApp.Core
 		/// </summary>
 		public static void ShowItemDetailsViewModel(ItemInfoViewModel item)
 		{
-			var parameterValue = new Dictionary<string, string>
+			var parameters = new Dictionary<string, string>
 				{
 					{ "id", item.Id },
 					{ "title", item.Title },
@@ -37,9 +37,9 @@ namespace Torbevex.TVApp.Core
 			// The sub-item key is added only when there is a value, so the details view can tell
 			// it is absent.
 			if (item.SubItems != null)
-				parameterValue.Add("subItemIds", item.SubItems);
+				parameters.Add("subItemIds", item.SubItems);
 
-			var viewRequest = new MvxViewModelRequest(typeof(ItemDetailsViewModel), new MvxBundle(parameterValue), null);
+			var viewRequest = new MvxViewModelRequest(typeof(ItemDetailsViewModel), new MvxBundle(parameters), null);
 			Mvx.IoCProvider.Resolve<IMvxViewDispatcher>().ShowViewModel(viewRequest);
 		}
 

@@ -66,27 +66,27 @@ public sealed class TVApiClient
     /// </summary>
     public Task<GetItemsResponseDto> GetItemsBySearchQueryAsync(string query, string? pageToken, string? parentCategoryId = null)
     {
-        var clientRequestArray = new List<string>();
-        clientRequestArray.Add("q");
-        clientRequestArray.Add(query);
-        clientRequestArray.Add("limit");
+        var uriParameters = new List<string>();
+        uriParameters.Add("q");
+        uriParameters.Add(query);
+        uriParameters.Add("limit");
         // A search returns at most 100 results per page; pass NextPage back as pageToken for the
         // next page.
-        clientRequestArray.Add("100");
+        uriParameters.Add("100");
 
         if (pageToken is not null)
         {
-            clientRequestArray.Add("page");
-            clientRequestArray.Add(pageToken);
+            uriParameters.Add("page");
+            uriParameters.Add(pageToken);
         }
 
         if (parentCategoryId is not null)
         {
-            clientRequestArray.Add("categoryId");
-            clientRequestArray.Add(parentCategoryId);
+            uriParameters.Add("categoryId");
+            uriParameters.Add(parentCategoryId);
         }
 
-        return CreateRequest<GetItemsResponseDto>(HttpMethod.Get, relativeUriPattern: "items/search", clientRequestArray.ToArray())
+        return CreateRequest<GetItemsResponseDto>(HttpMethod.Get, relativeUriPattern: "items/search", uriParameters.ToArray())
             .GetResponseAsync();
     }
 

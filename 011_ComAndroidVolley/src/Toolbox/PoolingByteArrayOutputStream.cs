@@ -48,9 +48,9 @@ namespace Com.Android.Volley.Toolbox
 
             // A managed subclass needs its own generated Java type, so the instance is created by
             // type and not with the cached base-class constructor ID.
-            if (((object) this).GetType () != typeof (PoolingByteArrayOutputStream)) {
+            if (GetType () != typeof (PoolingByteArrayOutputStream)) {
                 SetHandle (
-                        JNIEnv.StartCreateInstance (((object) this).GetType (), "(Lcom/android/volley/toolbox/ByteArrayPool;)V", new JValue (p0)),
+                        JNIEnv.StartCreateInstance (GetType (), "(Lcom/android/volley/toolbox/ByteArrayPool;)V", new JValue (p0)),
                         JniHandleOwnership.TransferLocalRef);
                 // Java construction is split so SetHandle registers this peer first, and managed
                 // callbacks made during the Java constructor can then find it.
@@ -79,9 +79,9 @@ namespace Com.Android.Volley.Toolbox
             if (Handle != IntPtr.Zero)
                 return;
 
-            if (((object) this).GetType () != typeof (PoolingByteArrayOutputStream)) {
+            if (GetType () != typeof (PoolingByteArrayOutputStream)) {
                 SetHandle (
-                        JNIEnv.StartCreateInstance (((object) this).GetType (), "(Lcom/android/volley/toolbox/ByteArrayPool;I)V", new JValue (p0), new JValue (p1)),
+                        JNIEnv.StartCreateInstance (GetType (), "(Lcom/android/volley/toolbox/ByteArrayPool;I)V", new JValue (p0), new JValue (p1)),
                         JniHandleOwnership.TransferLocalRef);
                 JNIEnv.FinishCreateInstance (Handle, "(Lcom/android/volley/toolbox/ByteArrayPool;I)V", new JValue (p0), new JValue (p1));
                 return;

@@ -66,8 +66,7 @@ namespace Com.Android.Volley
 			global::Com.Android.Volley.Request p0 = global::Java.Lang.Object.GetObject<global::Com.Android.Volley.Request> (native_p0, JniHandleOwnership.DoNotTransfer);
 			// The Java caller receives a new local reference; the incoming handles stay owned by
 			// Java, hence DoNotTransfer above.
-			IntPtr __ret = global::Android.Runtime.JNIEnv.ToLocalJniHandle (__this.PerformRequest (p0));
-			return __ret;
+			return global::Android.Runtime.JNIEnv.ToLocalJniHandle (__this.PerformRequest (p0));
 		}
 #pragma warning restore 0169
 

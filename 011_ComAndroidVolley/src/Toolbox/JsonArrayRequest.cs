@@ -82,8 +82,7 @@ namespace Com.Android.Volley.Toolbox
 		{
 			JsonArrayRequest __this = global::Java.Lang.Object.GetObject<JsonArrayRequest> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			global::Com.Android.Volley.NetworkResponse p0 = global::Java.Lang.Object.GetObject<global::Com.Android.Volley.NetworkResponse> (native_p0, JniHandleOwnership.DoNotTransfer);
-			IntPtr __ret = JNIEnv.ToLocalJniHandle (__this.ParseNetworkResponse (p0));
-			return __ret;
+			return JNIEnv.ToLocalJniHandle (__this.ParseNetworkResponse (p0));
 		}
 #pragma warning restore 0169
 

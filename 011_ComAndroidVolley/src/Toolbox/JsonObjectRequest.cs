@@ -120,10 +120,9 @@ namespace Com.Android.Volley.Toolbox
 				__ret = Java.Lang.Object.GetObject<Response>(JNIEnv.CallObjectMethod  (Handle, id_parseNetworkResponse_Lcom_android_volley_NetworkResponse_, new JValue (p0)), JniHandleOwnership.TransferLocalRef);
 			else
 				__ret = Java.Lang.Object.GetObject<Response> (JNIEnv.CallNonvirtualObjectMethod  (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "parseNetworkResponse", "(Lcom/android/volley/NetworkResponse;)Lcom/android/volley/Response;"), new JValue (p0)), JniHandleOwnership.TransferLocalRef);
-			var __rsval = __ret;
 			// p0 stays reachable until the Java call that used its handle has returned.
 			GC.KeepAlive (p0);
-			return __rsval;
+			return __ret;
 		}
 
 		private static Delegate cb_parseNetworkResponse_Lcom_android_volley_NetworkResponse_;
@@ -148,8 +147,7 @@ namespace Com.Android.Volley.Toolbox
 		{
 			JsonObjectRequest __this = Java.Lang.Object.GetObject<JsonObjectRequest> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			NetworkResponse p0 = Java.Lang.Object.GetObject<NetworkResponse> (native_p0, JniHandleOwnership.DoNotTransfer);
-			IntPtr __ret = JNIEnv.ToLocalJniHandle (__this.ParseNetworkResponse (p0));
-			return __ret;
+			return JNIEnv.ToLocalJniHandle (__this.ParseNetworkResponse (p0));
 		}
 
 		#endregion

@@ -87,7 +87,7 @@ namespace Lorvinix.Mobile.Accounts
 			if (isUnauthorizedOrWwwAuthenticate == false &&
 				!response.WwwAuthenticate.IsNullOrEmpty())
 			{
-				var statusCode = response.CreateException((string) null, (Exception) null).ResponseStatusCode;
+				var statusCode = response.CreateException(null, null).ResponseStatusCode;
 
 				isUnauthorizedOrWwwAuthenticate = statusCode == HttpStatusCode.Unauthorized ||
 					statusCode == HttpStatusCode.Forbidden;

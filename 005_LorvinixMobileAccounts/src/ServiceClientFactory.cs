@@ -20,10 +20,10 @@ namespace Lorvinix.Mobile.Accounts
         private readonly string m_userAgent;
         private readonly string m_storefront;
 
-        public ServiceClientFactory(CookieManager cookieManager, Func<OAuthCredentials> oauthContextProvider, string userAgent, string storefront = null)
+        public ServiceClientFactory(CookieManager cookieManager, Func<OAuthCredentials> oauthCredentialsProvider, string userAgent, string storefront = null)
         {
             m_cookieManager = cookieManager;
-            m_oauthCredentialsProvider = oauthContextProvider;
+            m_oauthCredentialsProvider = oauthCredentialsProvider;
             m_userAgent = userAgent;
             m_storefront = storefront;
         }

@@ -92,7 +92,7 @@ namespace Lorvinix.Mobile.Accounts.Android
             // The registration runs on a pool thread and holds m_notificationTokenLock for its
             // whole wait, so concurrent callers queue behind one registration instead of starting
             // several.
-            var attemptQueryForToken = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 lock (m_notificationTokenLock)
                 {
@@ -156,7 +156,6 @@ namespace Lorvinix.Mobile.Accounts.Android
                     return m_notificationToken;
                 }
             });
-            return attemptQueryForToken;
         }
 
         protected override async Task UnregisterForNotifications()

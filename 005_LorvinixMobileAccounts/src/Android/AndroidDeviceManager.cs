@@ -103,15 +103,15 @@ namespace Lorvinix.Mobile.Accounts.Android
                     }
 
                     Log.Debug("Attempting to initiate notification registration");
-                    var registrationCompletionSource = new object();
+                    var registrationMonitor = new object();
                     // The local monitor is taken before subscribing and before starting
                     // registration, so a completion raised on another thread blocks in the handler
                     // until Monitor.Wait releases it and cannot pulse before anyone waits.
-                    lock (registrationCompletionSource)
+                    lock (registrationMonitor)
                     {
                         EventHandler<PushNotificationRegistrationEventArgs> onRegistrationComplete = (sender, args) =>
                         {
-                            lock (registrationCompletionSource)
+                            lock (registrationMonitor)
                             {
                                 if (args.Success)
                                 {
@@ -127,7 +127,7 @@ namespace Lorvinix.Mobile.Accounts.Android
                                 Log.Debug("Pulsing lock");
                                 // Pulses on failure too, so the waiting thread wakes either way
                                 // and returns the previous token when registration fails.
-                                Monitor.PulseAll(registrationCompletionSource);
+                                Monitor.PulseAll(registrationMonitor);
                             }
                         };
                         m_pushNotificationManager.RegistrationCompleted += onRegistrationComplete;
@@ -140,7 +140,7 @@ namespace Lorvinix.Mobile.Accounts.Android
                             // Waits with no timeout; if RegistrationCompleted is never raised,
                             // this thread and every later caller blocked on
                             // m_notificationTokenLock stay blocked.
-                            Monitor.Wait(registrationCompletionSource);
+                            Monitor.Wait(registrationMonitor);
                             Log.Debug("Notification registration complete");
                         }
                         else

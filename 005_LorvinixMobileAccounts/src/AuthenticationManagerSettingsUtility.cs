@@ -28,8 +28,7 @@ namespace Lorvinix.Mobile.Accounts
 			var accountsServiceBaseUri = ServiceEndpointUtility.GetConfigurationUri("AccountServicesBaseUri");
 
 			//Pass in the base address
-			var client = new AccountServicesClient(accountsServiceBaseUri, accountServicesClientSettings, "AccountServiceClient/2.0");
-			return client;
+			return new AccountServicesClient(accountsServiceBaseUri, accountServicesClientSettings, "AccountServiceClient/2.0");
 		}
 
 		/// <summary>
@@ -51,8 +50,7 @@ namespace Lorvinix.Mobile.Accounts
 			//Get the base URI from the configured service endpoints.
 			var authBasedUri = ServiceEndpointUtility.GetConfigurationUri("AuthServicesBaseUri");
 
-			var oauthClient = new OAuthClient(oauthClientSettings, authBasedUri, settings.ConsumerToken, settings.ConsumerSecret);
-			return oauthClient;
+			return new OAuthClient(oauthClientSettings, authBasedUri, settings.ConsumerToken, settings.ConsumerSecret);
 		}
 	}
 }

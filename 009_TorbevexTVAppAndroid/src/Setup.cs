@@ -101,7 +101,7 @@ namespace Torbevex.TVApp.Android
             Log.Info($"{nameof(InitializeFirstChance)}");
 
             // Determine the current UI mode type.
-            UiModeManager uiModeManager = (UiModeManager)ApplicationContext.GetSystemService("uimode");
+            UiModeManager uiModeManager = (UiModeManager)ApplicationContext.GetSystemService(Context.UiModeService);
             // This is read before InitializeServices so that the analytics factory and
             // InitializeLookupDictionary see the device mode. Both read this field later rather
             // than querying the mode again.

@@ -47,7 +47,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 		{
 			base.OnCreate(savedInstanceState);
 
-			SetContentView(2131558530);
+			SetContentView(Resource.Layout.LeanbackIntro);
 			m_mainThreadDispatcher = Mvx.IoCProvider.Resolve<IMvxMainThreadDispatcher>();
 			var authenticationManagerSettings = CreateAuthenticationManagerSettings();
 			m_oAuthClient = AuthenticationManagerSettingsUtility.CreateOAuthClient(authenticationManagerSettings);

@@ -237,12 +237,12 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			else if (action.Id == c_actionRate)
 			{
 				var bundle = new Bundle();
-				bundle.PutString("ratingItemId", ViewModel.Id);
-				bundle.PutString("ratingItemTitle", ViewModel.Title);
-				bundle.PutBoolean("isKidsMode", ViewModel.IsKidsMode);
+				bundle.PutString(RatingFragment.KeyRatingItemId, ViewModel.Id);
+				bundle.PutString(RatingFragment.KeyRatingItemTitle, ViewModel.Title);
+				bundle.PutBoolean(RatingFragment.KeyIsKidsMode, ViewModel.IsKidsMode);
 				// FragmentFlipperDialog reads the first page type from this key by its
 				// assembly-qualified name.
-				bundle.PutString("FirstFragmentType", typeof(RatingFragment).AssemblyQualifiedName);
+				bundle.PutString(FragmentFlipperDialog.FirstFragmentTypeAssemblyQualifiedNameArgument, typeof(RatingFragment).AssemblyQualifiedName);
 
 				var fragment = new FragmentFlipperDialog { Arguments = bundle };
 				// The tag lets OnDialogFragmentClosed find this dialog again to dismiss it.
@@ -251,7 +251,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			else if (action.Id == c_actionPurchase)
 			{
 				var bundle = new Bundle();
-				bundle.PutString("FirstFragmentType", typeof(PurchaseConfirmationFragment).AssemblyQualifiedName);
+				bundle.PutString(FragmentFlipperDialog.FirstFragmentTypeAssemblyQualifiedNameArgument, typeof(PurchaseConfirmationFragment).AssemblyQualifiedName);
 
 				var fragment = new FragmentFlipperDialog { Arguments = bundle };
 				fragment.Show(Activity.SupportFragmentManager, c_purchaseFragmentTag);

@@ -330,10 +330,10 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 				// With no next video, a rating dialog opens with RatingFragment as its first page;
 				// the activity finishes when that dialog closes.
 				var b = new Bundle();
-				b.PutString("ratingItemId", ViewModel.RatingItemId);
-				b.PutString("ratingItemTitle", ViewModel.Title);
-				b.PutBoolean("isKidsMode", ViewModel.IsKidsMode);
-				b.PutString("FirstFragmentType", typeof(RatingFragment).AssemblyQualifiedName);
+				b.PutString(RatingFragment.KeyRatingItemId, ViewModel.RatingItemId);
+				b.PutString(RatingFragment.KeyRatingItemTitle, ViewModel.Title);
+				b.PutBoolean(RatingFragment.KeyIsKidsMode, ViewModel.IsKidsMode);
+				b.PutString(FragmentFlipperDialog.FirstFragmentTypeAssemblyQualifiedNameArgument, typeof(RatingFragment).AssemblyQualifiedName);
 				var flipper = new FragmentFlipperDialog() { Arguments = b };
 				flipper.Show(SupportFragmentManager!, c_ratingFragmentTag);
 			}

@@ -41,7 +41,7 @@ namespace Torbevex.TVApp.Android.Views
 			// has been set.
 			m_disposables = new Disposables
 			{
-				ViewModel.WeakSubscribe("ShowingNextViewModel", OnShowNextViewModel)
+				ViewModel.WeakSubscribe(nameof(IntroViewModel.ShowingNextViewModel), OnShowNextViewModel)
 			};
 		}
 

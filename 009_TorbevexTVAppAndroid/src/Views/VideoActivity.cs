@@ -914,11 +914,11 @@ namespace Torbevex.TVApp.Android.Views
 		private void ShowNextFragment()
 		{
 			var args = new Bundle();
-			args.PutString("ratingItemId", ViewModel.RatingItemId);
-			args.PutString("ratingItemTitle", ViewModel.Title);
-			args.PutBoolean("isKidsMode", ViewModel.IsKidsMode);
+			args.PutString(RatingFragment.KeyRatingItemId, ViewModel.RatingItemId);
+			args.PutString(RatingFragment.KeyRatingItemTitle, ViewModel.Title);
+			args.PutBoolean(RatingFragment.KeyIsKidsMode, ViewModel.IsKidsMode);
 
-			args.PutString("FirstFragmentType", typeof(RatingFragment).AssemblyQualifiedName);
+			args.PutString(FragmentFlipperDialog.FirstFragmentTypeAssemblyQualifiedNameArgument, typeof(RatingFragment).AssemblyQualifiedName);
 			var ratingFragment = new FragmentFlipperDialog { Arguments = args };
 			ratingFragment.Show(SupportFragmentManager, c_ratingFragmentTag);
 		}

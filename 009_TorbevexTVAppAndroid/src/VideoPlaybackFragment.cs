@@ -29,8 +29,8 @@ namespace Torbevex.TVApp.Android
 			// The presenter is kept in a field so OnDestroy can unsubscribe OnActionClicked; the
 			// handler would otherwise keep this fragment reachable.
 			m_playbackControlsRowPresenter = new PlaybackControlsRowPresenter();
-			m_playbackControlsRowPresenter.BackgroundColor = (int)new Color(ContextCompat.GetColor(Context, Resource.Color.theme_selected));
-			m_playbackControlsRowPresenter.ProgressColor = (int)new Color(ContextCompat.GetColor(Context, Resource.Color.theme_button));
+			m_playbackControlsRowPresenter.BackgroundColor = new Color(ContextCompat.GetColor(Context, Resource.Color.theme_selected));
+			m_playbackControlsRowPresenter.ProgressColor = new Color(ContextCompat.GetColor(Context, Resource.Color.theme_button));
 			m_playbackControlsRowPresenter.ActionClicked += OnActionClicked;
 
 			// Setup PlaybackControlsRow.

@@ -157,7 +157,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 		/// </summary>
 		void OnRatingChanged(object sender, EventArgs e)
 		{
-			m_ratingBar.Rating = (float) m_viewModel.Rating;
+			m_ratingBar.Rating = m_viewModel.Rating;
 			var progressDrawable = m_ratingBar.ProgressDrawable;
 			ColorFilter colorFilter = null;
 			var userRatingColor = new Color(ResourcesCompat.GetColor(m_resources, Resource.Color.details_rating_user, null));

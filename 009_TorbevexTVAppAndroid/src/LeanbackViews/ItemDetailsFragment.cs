@@ -219,7 +219,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			foreach (var grouping in ViewModel.GroupedSubItems.EmptyIfNull())
 			{
 				var group = new HeaderItem(headerId, grouping.Key ?? OurResources.EpisodesCaption);
-				var subItemsRowAdapter = new ArrayObjectAdapter(new SubItemPresenter(((global::Android.App.Activity) Activity).LayoutInflater));
+				var subItemsRowAdapter = new ArrayObjectAdapter(new SubItemPresenter(Activity.LayoutInflater));
 				subItemsRowAdapter.AddAll(0, grouping.Select(x => new DotNetJavaObject<SubItemViewModel>(x)).ToList());
 				rowAdapter.Add(new ListRow(headerId, group, subItemsRowAdapter));
 				headerId++;

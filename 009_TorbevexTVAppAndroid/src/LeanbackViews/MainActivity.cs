@@ -95,7 +95,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			var bundle = PlayVideoMessageUtility.ToViewModelBundle(message);
 			// The message is turned into a bundle so the video view model gets its parameters
 			// through the normal navigation request.
-			var videoViewModelRequest = new MvxViewModelRequest(typeof(VideoViewModel), (IMvxBundle)bundle, null);
+			var videoViewModelRequest = new MvxViewModelRequest(typeof(VideoViewModel), bundle, null);
 
 			var viewDispatcher = Mvx.IoCProvider.Resolve<IMvxViewDispatcher>();
 			viewDispatcher.ShowViewModel(videoViewModelRequest);

@@ -196,21 +196,21 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 
 		private void VideoView_PlaybackStarted(object sender, EventArgs e)
 		{
-			m_playbackState = (int)PlaybackStateCompat.StatePlaying;
+			m_playbackState = PlaybackStateCompat.StatePlaying;
 			StartUpdateTimers();
 			UpdatePlaybackState();
 		}
 
 		private void VideoView_PlaybackPaused(object sender, EventArgs e)
 		{
-			m_playbackState = (int)PlaybackStateCompat.StatePaused;
+			m_playbackState = PlaybackStateCompat.StatePaused;
 			StopUpdateTimers();
 			UpdatePlaybackState();
 		}
 
 		private void VideoView_PlaybackStopped(object sender, EventArgs e)
 		{
-			m_playbackState = (int)PlaybackStateCompat.StateStopped;
+			m_playbackState = PlaybackStateCompat.StateStopped;
 			StopUpdateTimers();
 			UpdatePlaybackState();
 		}
@@ -222,7 +222,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 
 		private void VideoView_Error(object sender, MediaPlayer.ErrorEventArgs e)
 		{
-			m_playbackState = (int)PlaybackStateCompat.StateError;
+			m_playbackState = PlaybackStateCompat.StateError;
 			StopUpdateTimers();
 			UpdatePlaybackState();
 		}
@@ -290,11 +290,11 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			var state = new PlaybackStateCompat.Builder();
 			// Play and pause are always offered; rewind and fast forward are added only when the
 			// video view can seek that way.
-			long actions = (long)(PlaybackStateCompat.ActionPlay | PlaybackStateCompat.ActionPause | PlaybackStateCompat.ActionPlayPause);
+			long actions = PlaybackStateCompat.ActionPlay | PlaybackStateCompat.ActionPause | PlaybackStateCompat.ActionPlayPause;
 			if (m_videoView != default && m_videoView.CanSeekBackward())
-				actions |= (long)PlaybackStateCompat.ActionRewind;
+				actions |= PlaybackStateCompat.ActionRewind;
 			if (m_videoView != default && m_videoView.CanSeekForward())
-				actions |= (long)PlaybackStateCompat.ActionFastForward;
+				actions |= PlaybackStateCompat.ActionFastForward;
 			state.SetActions(actions);
 			var currentState = m_playbackState;
 			// Playback speed is reported as 1, normal rate.

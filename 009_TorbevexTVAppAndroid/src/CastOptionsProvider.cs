@@ -20,8 +20,7 @@ namespace Torbevex.TVApp.Android
         /// </summary>
         public IList<SessionProvider> GetAdditionalSessionProviders (Context appContext)
 		{
-			IList<SessionProvider> sessionProviders = null;
-			return sessionProviders;
+			return null;
 		}
 
 		/// <summary>
@@ -39,11 +38,10 @@ namespace Torbevex.TVApp.Android
 				.SetNotificationOptions(notificationOptions)
 					.SetExpandedControllerActivityClassName("com.torbevex.tvapp.android.ExpandedControlsActivity").Build();
 
-			CastOptions castOptions = new CastOptions.Builder()
+			return new CastOptions.Builder()
                 .SetReceiverApplicationId(ProductConfiguration.Instance.CastReceiverAppId)
 					.SetCastMediaOptions(mediaOptions)
 					.Build();
-			return castOptions;
 
 		}
 

@@ -13,7 +13,7 @@ namespace Torbevex.TVApp.Android
 		/// </summary>
 		public static JToken ToJToken(this MediaStatus mediaStatus)
 		{
-			var jObject = JsonUtility.ToJToken(new {
+			return JsonUtility.ToJToken(new {
 				ActiveTrackIds = mediaStatus.GetActiveTrackIds(),
 				CustomData = mediaStatus.CustomData,
 				IdleReason = GetIdleReason(mediaStatus.IdleReason),
@@ -24,7 +24,6 @@ namespace Torbevex.TVApp.Android
 				StreamPosition = mediaStatus.StreamPosition,
 				StreamVolume = mediaStatus.StreamVolume
 			});
-			return jObject;
 		}
 
 		/// <summary>

@@ -108,7 +108,6 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 				} else if (item is DotNetJavaObject<SettingsArrayItem>) {
 					var settingsArrayItem = ((DotNetJavaObject<SettingsArrayItem>)item).DotNetObject;
 					var viewModel = settingsArrayItem.ViewModel;
-					var view = itemViewHolder.View;
 					if (settingsArrayItem.Type == SettingsItemType.SignInOut) {
 						if (viewModel.IsSignedIn) {
 							viewModel.SignOutCommand.Execute (null);

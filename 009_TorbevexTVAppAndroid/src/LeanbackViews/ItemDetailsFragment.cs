@@ -102,8 +102,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 				m_detailsOverviewRowPresenter =
 					new FullWidthDetailsOverviewRowPresenter(new DetailsDescriptionPresenter(ViewModel, Resources));
 
-				var colorObj = new global::Android.Graphics.Color(ContextCompat.GetColor(Context, Resource.Color.TransparentCharcoal));
-				m_detailsOverviewRowPresenter.BackgroundColor = colorObj;
+				m_detailsOverviewRowPresenter.BackgroundColor = new global::Android.Graphics.Color(ContextCompat.GetColor(Context, Resource.Color.TransparentCharcoal));
 
 				m_detailsOverviewRowPresenter.ActionClicked += OnActionClicked;
 				presenterSelector.AddClassPresenter(Java.Lang.Class.FromType(typeof(DetailsOverviewRow)), m_detailsOverviewRowPresenter);

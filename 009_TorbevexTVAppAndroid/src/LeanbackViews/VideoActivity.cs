@@ -296,9 +296,8 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			if (m_videoView != default && m_videoView.CanSeekForward())
 				actions |= PlaybackStateCompat.ActionFastForward;
 			state.SetActions(actions);
-			var currentState = m_playbackState;
 			// Playback speed is reported as 1, normal rate.
-			state.SetState(currentState, m_videoView.CurrentPosition, 1);
+			state.SetState(m_playbackState, m_videoView.CurrentPosition, 1);
 			m_mediaSessionCompat.SetPlaybackState(state.Build());
 		}
 

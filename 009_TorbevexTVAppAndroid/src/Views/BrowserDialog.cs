@@ -28,8 +28,7 @@ namespace Torbevex.TVApp.Android.Views
 			this.EnsureBindingContextIsSet();
 
 			var webView = new global::Android.Webkit.WebView(Activity);
-			string uri = ViewModel.RequestedUri.ToString();
-			webView.LoadUrl(uri);
+			webView.LoadUrl(ViewModel.RequestedUri.ToString());
 			webView.LayoutParameters = new global::Android.Views.ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 
 			var builder = new AlertDialog.Builder(Activity);

@@ -168,9 +168,9 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			{
 				// Search is opened through the MvvmCross dispatcher, so the view model presenter
 				// decides where SearchResultsViewModel is shown.
-				var activity = Mvx.IoCProvider.Resolve<IMvxViewDispatcher>();
+				var viewDispatcher = Mvx.IoCProvider.Resolve<IMvxViewDispatcher>();
 				var request = new MvxViewModelRequest (typeof (SearchResultsViewModel), null, null);
-				activity.ShowViewModel (request);
+				viewDispatcher.ShowViewModel (request);
 			}
 		}
 

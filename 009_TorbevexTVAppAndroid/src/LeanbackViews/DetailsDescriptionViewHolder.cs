@@ -35,7 +35,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			BodyLineSpacing = view.Resources.GetDimensionPixelSize(Resource.Dimension.body_line_spacing);
 			// Both limits are one below the configured resource values.
 			m_bodyMaxLines = view.Resources.GetInteger(Resource.Integer.details_fragment_body_max_lines) - 1;
-			m_bodyMinLines = view.Resources.GetInteger(Resource.Integer.details_fragment_body_max_lines_on_multiline_title) - 1;
+			m_bodyMaxLinesOnMultilineTitle = view.Resources.GetInteger(Resource.Integer.details_fragment_body_max_lines_on_multiline_title) - 1;
 
 			TitleMaxLines = TitleTextView.MaxLines;
 			TitleFontMetricsInt = GetFontMetricsInt(TitleTextView);
@@ -82,7 +82,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 				}
 				
 				// A wrapped title leaves less room, so the body gets the smaller line limit.
-				var bodyMaxLines = titleLineCount > 1 ? m_viewHolder.m_bodyMinLines : m_viewHolder.m_bodyMaxLines;
+				var bodyMaxLines = titleLineCount > 1 ? m_viewHolder.m_bodyMaxLinesOnMultilineTitle : m_viewHolder.m_bodyMaxLines;
 			
 				if (m_viewHolder.BodyTextView.MaxLines != bodyMaxLines)
 				{
@@ -147,7 +147,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 		public RatingBar RatingBar;
 
 		int m_bodyMaxLines;
-		int m_bodyMinLines;
+		int m_bodyMaxLinesOnMultilineTitle;
 		PreDrawListener m_preDrawListener;
 	}
 }

@@ -217,10 +217,10 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			var headerId = 0;
 			foreach (var grouping in ViewModel.GroupedSubItems.EmptyIfNull())
 			{
-				var group = new HeaderItem(headerId, grouping.Key ?? OurResources.EpisodesCaption);
+				var header = new HeaderItem(headerId, grouping.Key ?? OurResources.EpisodesCaption);
 				var subItemsRowAdapter = new ArrayObjectAdapter(new SubItemPresenter(Activity.LayoutInflater));
 				subItemsRowAdapter.AddAll(0, grouping.Select(x => new DotNetJavaObject<SubItemViewModel>(x)).ToList());
-				rowAdapter.Add(new ListRow(headerId, group, subItemsRowAdapter));
+				rowAdapter.Add(new ListRow(headerId, header, subItemsRowAdapter));
 				headerId++;
 			}
 		}
@@ -279,8 +279,8 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 		private DetailsOverviewRow CreateDetailsOverviewRow(ItemDetailsViewModel viewModel, Context context)
 		{
 			var row = new DetailsOverviewRow(new DotNetJavaObject<ItemDetailsViewModel>(viewModel));
-			var ioc = Mvx.IoCProvider.Resolve<ImageLoader>();
-			var imageContainer = ioc?.Get(viewModel.BigCoverUrl, new DetailsOverviewRowImageListener(context, row));
+			var imageLoader = Mvx.IoCProvider.Resolve<ImageLoader>();
+			var imageContainer = imageLoader?.Get(viewModel.BigCoverUrl, new DetailsOverviewRowImageListener(context, row));
 
 			// Shows a bitmap that Volley already holds straight away. The listener then sets the
 			// resized image when the load finishes.

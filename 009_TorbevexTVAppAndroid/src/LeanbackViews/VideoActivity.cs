@@ -113,8 +113,8 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 
 			disposables.Add(Mvx.IoCProvider!.Resolve<IMvxMessenger>().Subscribe<ClosedMessage>(OnRatingFragmentClosed));
 			m_disposables = disposables;
-			// Fires every 10 s (10e3 ms) to report viewing progress while playback runs.
-			m_progressTimer = new(10e3);
+			// Fires every 10 s to report viewing progress while playback runs.
+			m_progressTimer = new(10000);
 			m_progressTimer.Elapsed += ProgressTimer_Elapsed;
 			m_disposables.Add(m_progressTimer);
 		}
@@ -328,12 +328,12 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			{
 				// With no next video, a rating dialog opens with RatingFragment as its first page;
 				// the activity finishes when that dialog closes.
-				var b = new Bundle();
-				b.PutString(RatingFragment.KeyRatingItemId, ViewModel.RatingItemId);
-				b.PutString(RatingFragment.KeyRatingItemTitle, ViewModel.Title);
-				b.PutBoolean(RatingFragment.KeyIsKidsMode, ViewModel.IsKidsMode);
-				b.PutString(FragmentFlipperDialog.FirstFragmentTypeAssemblyQualifiedNameArgument, typeof(RatingFragment).AssemblyQualifiedName);
-				var flipper = new FragmentFlipperDialog() { Arguments = b };
+				var args = new Bundle();
+				args.PutString(RatingFragment.KeyRatingItemId, ViewModel.RatingItemId);
+				args.PutString(RatingFragment.KeyRatingItemTitle, ViewModel.Title);
+				args.PutBoolean(RatingFragment.KeyIsKidsMode, ViewModel.IsKidsMode);
+				args.PutString(FragmentFlipperDialog.FirstFragmentTypeAssemblyQualifiedNameArgument, typeof(RatingFragment).AssemblyQualifiedName);
+				var flipper = new FragmentFlipperDialog() { Arguments = args };
 				flipper.Show(SupportFragmentManager!, c_ratingFragmentTag);
 			}
 		}

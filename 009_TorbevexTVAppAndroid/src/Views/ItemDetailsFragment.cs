@@ -138,9 +138,9 @@ namespace Torbevex.TVApp.Android.Views
 			base.OnCreateOptionsMenu(menu, inflater);
 		}
 
-		public override bool OnOptionsItemSelected(IMenuItem menu)
+		public override bool OnOptionsItemSelected(IMenuItem item)
 		{
-			if (menu.ItemId == c_shareItemId)
+			if (item.ItemId == c_shareItemId)
 			{
 				// Sharing needs both a link and a description. Without them the menu item is
 				// consumed silently.
@@ -155,7 +155,7 @@ namespace Torbevex.TVApp.Android.Views
 				return true;
 			}
 
-			return base.OnOptionsItemSelected(menu);
+			return base.OnOptionsItemSelected(item);
 		}
 
 		public override void OnStart()
@@ -208,8 +208,8 @@ namespace Torbevex.TVApp.Android.Views
 
 			var progressDrawable = m_ratingBar.ProgressDrawable;
 			ColorFilter filter = null;
-			var goldFilter = new Color(ContextCompat.GetColor(Context, Resource.Color.goldStar));
-			var greyFilter = new Color(ContextCompat.GetColor(Context, Resource.Color.greyStar));
+			var goldColor = new Color(ContextCompat.GetColor(Context, Resource.Color.goldStar));
+			var greyColor = new Color(ContextCompat.GetColor(Context, Resource.Color.greyStar));
 
 			// With a layered drawable, only the top layer (the filled stars) is tinted, using
 			// SrcAtop. With a single drawable, the whole drawable is tinted, using SrcIn. A rating
@@ -219,16 +219,16 @@ namespace Torbevex.TVApp.Android.Views
 			{
 				progressDrawable = layerDrawable.GetDrawable(layerDrawable.NumberOfLayers - 1);
 				if (ViewModel.HasUserRating)
-					filter = new PorterDuffColorFilter(greyFilter, PorterDuff.Mode.SrcAtop);
+					filter = new PorterDuffColorFilter(greyColor, PorterDuff.Mode.SrcAtop);
 				else if (ViewModel.Rating > 0)
-					filter = new PorterDuffColorFilter(goldFilter, PorterDuff.Mode.SrcAtop);
+					filter = new PorterDuffColorFilter(goldColor, PorterDuff.Mode.SrcAtop);
 			}
 			else
 			{
 				if (ViewModel.HasUserRating)
-					filter = new PorterDuffColorFilter(greyFilter, PorterDuff.Mode.SrcIn);
+					filter = new PorterDuffColorFilter(greyColor, PorterDuff.Mode.SrcIn);
 				else if (ViewModel.Rating > 0)
-					filter = new PorterDuffColorFilter(goldFilter, PorterDuff.Mode.SrcIn);
+					filter = new PorterDuffColorFilter(goldColor, PorterDuff.Mode.SrcIn);
 			}
 
 			if (filter != null)

@@ -59,9 +59,9 @@ namespace Torbevex.TVApp.Android.Views
 		private void OnIsKidsModeChanged(object sender, PropertyChangedEventArgs args)
 		{
 			((MainActivity)Activity).SetKidsLogo(ViewModel.IsKidsMode);
-			var kidsBgColor = ViewModel.IsKidsMode ? new Color(ContextCompat.GetColor(Context, Resource.Color.tvapp_bg_kids)) : new Color(ContextCompat.GetColor(Context, Resource.Color.relatedHeaderColor));
-			View.RootView.SetBackgroundColor(kidsBgColor);
-			View.SetBackgroundColor(kidsBgColor);
+			var backgroundColor = ViewModel.IsKidsMode ? new Color(ContextCompat.GetColor(Context, Resource.Color.tvapp_bg_kids)) : new Color(ContextCompat.GetColor(Context, Resource.Color.relatedHeaderColor));
+			View.RootView.SetBackgroundColor(backgroundColor);
+			View.SetBackgroundColor(backgroundColor);
 		}
 
 		private void OnHasPlusSubscriptionChanged(object sender, PropertyChangedEventArgs args)

@@ -532,10 +532,10 @@ namespace Torbevex.TVApp.Android.Views
 			if (m_castConnectionStatus == ConnectionStatus.Disconnected)
 			{
 				// Support's getting position from the video view or the remote media player if it exists.
-				var position_int = m_castConnectionStatus == ConnectionStatus.Disconnected ? m_videoView.CurrentPosition : m_isRemoteVideoLoaded ? (int)m_remoteMediaClient.ApproximateStreamPosition : m_position;
+				var currentPosition = m_castConnectionStatus == ConnectionStatus.Disconnected ? m_videoView.CurrentPosition : m_isRemoteVideoLoaded ? (int)m_remoteMediaClient.ApproximateStreamPosition : m_position;
 
 				// Rewind 10 seconds.
-				int seekTo = Math.Max(position_int - (10 * 1000), 0);
+				int seekTo = Math.Max(currentPosition - (10 * 1000), 0);
 				SeekToPosition(seekTo);
 				UpdateSeekBarPosition();
 			}

@@ -108,7 +108,6 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 				} else if (item is DotNetJavaObject<SettingsArrayItem>) {
 					var settingsArrayItem = ((DotNetJavaObject<SettingsArrayItem>)item).DotNetObject;
 					var viewModel = settingsArrayItem.ViewModel;
-					var view = itemViewHolder.View;
 					if (settingsArrayItem.Type == SettingsItemType.SignInOut) {
 						if (viewModel.IsSignedIn) {
 							viewModel.SignOutCommand.Execute (null);
@@ -169,9 +168,9 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			{
 				// Search is opened through the MvvmCross dispatcher, so the view model presenter
 				// decides where SearchResultsViewModel is shown.
-				var activity = Mvx.IoCProvider.Resolve<IMvxViewDispatcher>();
+				var viewDispatcher = Mvx.IoCProvider.Resolve<IMvxViewDispatcher>();
 				var request = new MvxViewModelRequest (typeof (SearchResultsViewModel), null, null);
-				activity.ShowViewModel (request);
+				viewDispatcher.ShowViewModel (request);
 			}
 		}
 

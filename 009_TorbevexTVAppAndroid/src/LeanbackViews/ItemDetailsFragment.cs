@@ -102,8 +102,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 				m_detailsOverviewRowPresenter =
 					new FullWidthDetailsOverviewRowPresenter(new DetailsDescriptionPresenter(ViewModel, Resources));
 
-				var colorObj = new global::Android.Graphics.Color(ContextCompat.GetColor(Context, Resource.Color.TransparentCharcoal));
-				m_detailsOverviewRowPresenter.BackgroundColor = colorObj;
+				m_detailsOverviewRowPresenter.BackgroundColor = new global::Android.Graphics.Color(ContextCompat.GetColor(Context, Resource.Color.TransparentCharcoal));
 
 				m_detailsOverviewRowPresenter.ActionClicked += OnActionClicked;
 				presenterSelector.AddClassPresenter(Java.Lang.Class.FromType(typeof(DetailsOverviewRow)), m_detailsOverviewRowPresenter);
@@ -218,10 +217,10 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			var headerId = 0;
 			foreach (var grouping in ViewModel.GroupedSubItems.EmptyIfNull())
 			{
-				var group = new HeaderItem(headerId, grouping.Key ?? OurResources.EpisodesCaption);
-				var subItemsRowAdapter = new ArrayObjectAdapter(new SubItemPresenter(((global::Android.App.Activity) Activity).LayoutInflater));
+				var header = new HeaderItem(headerId, grouping.Key ?? OurResources.EpisodesCaption);
+				var subItemsRowAdapter = new ArrayObjectAdapter(new SubItemPresenter(Activity.LayoutInflater));
 				subItemsRowAdapter.AddAll(0, grouping.Select(x => new DotNetJavaObject<SubItemViewModel>(x)).ToList());
-				rowAdapter.Add(new ListRow(headerId, group, subItemsRowAdapter));
+				rowAdapter.Add(new ListRow(headerId, header, subItemsRowAdapter));
 				headerId++;
 			}
 		}
@@ -237,12 +236,12 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			else if (action.Id == c_actionRate)
 			{
 				var bundle = new Bundle();
-				bundle.PutString("ratingItemId", ViewModel.Id);
-				bundle.PutString("ratingItemTitle", ViewModel.Title);
-				bundle.PutBoolean("isKidsMode", ViewModel.IsKidsMode);
+				bundle.PutString(RatingFragment.KeyRatingItemId, ViewModel.Id);
+				bundle.PutString(RatingFragment.KeyRatingItemTitle, ViewModel.Title);
+				bundle.PutBoolean(RatingFragment.KeyIsKidsMode, ViewModel.IsKidsMode);
 				// FragmentFlipperDialog reads the first page type from this key by its
 				// assembly-qualified name.
-				bundle.PutString("FirstFragmentType", typeof(RatingFragment).AssemblyQualifiedName);
+				bundle.PutString(FragmentFlipperDialog.FirstFragmentTypeAssemblyQualifiedNameArgument, typeof(RatingFragment).AssemblyQualifiedName);
 
 				var fragment = new FragmentFlipperDialog { Arguments = bundle };
 				// The tag lets OnDialogFragmentClosed find this dialog again to dismiss it.
@@ -251,7 +250,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			else if (action.Id == c_actionPurchase)
 			{
 				var bundle = new Bundle();
-				bundle.PutString("FirstFragmentType", typeof(PurchaseConfirmationFragment).AssemblyQualifiedName);
+				bundle.PutString(FragmentFlipperDialog.FirstFragmentTypeAssemblyQualifiedNameArgument, typeof(PurchaseConfirmationFragment).AssemblyQualifiedName);
 
 				var fragment = new FragmentFlipperDialog { Arguments = bundle };
 				fragment.Show(Activity.SupportFragmentManager, c_purchaseFragmentTag);
@@ -280,8 +279,8 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 		private DetailsOverviewRow CreateDetailsOverviewRow(ItemDetailsViewModel viewModel, Context context)
 		{
 			var row = new DetailsOverviewRow(new DotNetJavaObject<ItemDetailsViewModel>(viewModel));
-			var ioc = Mvx.IoCProvider.Resolve<ImageLoader>();
-			var imageContainer = ioc?.Get(viewModel.BigCoverUrl, new DetailsOverviewRowImageListener(context, row));
+			var imageLoader = Mvx.IoCProvider.Resolve<ImageLoader>();
+			var imageContainer = imageLoader?.Get(viewModel.BigCoverUrl, new DetailsOverviewRowImageListener(context, row));
 
 			// Shows a bitmap that Volley already holds straight away. The listener then sets the
 			// resized image when the load finishes.

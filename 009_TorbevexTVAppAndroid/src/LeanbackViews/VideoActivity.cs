@@ -113,8 +113,8 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 
 			disposables.Add(Mvx.IoCProvider!.Resolve<IMvxMessenger>().Subscribe<ClosedMessage>(OnRatingFragmentClosed));
 			m_disposables = disposables;
-			// Fires every 10 s (10e3 ms) to report viewing progress while playback runs.
-			m_progressTimer = new(10e3);
+			// Fires every 10 s to report viewing progress while playback runs.
+			m_progressTimer = new(10000);
 			m_progressTimer.Elapsed += ProgressTimer_Elapsed;
 			m_disposables.Add(m_progressTimer);
 		}
@@ -196,21 +196,21 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 
 		private void VideoView_PlaybackStarted(object sender, EventArgs e)
 		{
-			m_playbackState = (int)PlaybackStateCompat.StatePlaying;
+			m_playbackState = PlaybackStateCompat.StatePlaying;
 			StartUpdateTimers();
 			UpdatePlaybackState();
 		}
 
 		private void VideoView_PlaybackPaused(object sender, EventArgs e)
 		{
-			m_playbackState = (int)PlaybackStateCompat.StatePaused;
+			m_playbackState = PlaybackStateCompat.StatePaused;
 			StopUpdateTimers();
 			UpdatePlaybackState();
 		}
 
 		private void VideoView_PlaybackStopped(object sender, EventArgs e)
 		{
-			m_playbackState = (int)PlaybackStateCompat.StateStopped;
+			m_playbackState = PlaybackStateCompat.StateStopped;
 			StopUpdateTimers();
 			UpdatePlaybackState();
 		}
@@ -222,7 +222,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 
 		private void VideoView_Error(object sender, MediaPlayer.ErrorEventArgs e)
 		{
-			m_playbackState = (int)PlaybackStateCompat.StateError;
+			m_playbackState = PlaybackStateCompat.StateError;
 			StopUpdateTimers();
 			UpdatePlaybackState();
 		}
@@ -290,15 +290,14 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			var state = new PlaybackStateCompat.Builder();
 			// Play and pause are always offered; rewind and fast forward are added only when the
 			// video view can seek that way.
-			long actions = (long)(PlaybackStateCompat.ActionPlay | PlaybackStateCompat.ActionPause | PlaybackStateCompat.ActionPlayPause);
+			long actions = PlaybackStateCompat.ActionPlay | PlaybackStateCompat.ActionPause | PlaybackStateCompat.ActionPlayPause;
 			if (m_videoView != default && m_videoView.CanSeekBackward())
-				actions |= (long)PlaybackStateCompat.ActionRewind;
+				actions |= PlaybackStateCompat.ActionRewind;
 			if (m_videoView != default && m_videoView.CanSeekForward())
-				actions |= (long)PlaybackStateCompat.ActionFastForward;
+				actions |= PlaybackStateCompat.ActionFastForward;
 			state.SetActions(actions);
-			var currentState = m_playbackState;
 			// Playback speed is reported as 1, normal rate.
-			state.SetState(currentState, m_videoView.CurrentPosition, 1);
+			state.SetState(m_playbackState, m_videoView.CurrentPosition, 1);
 			m_mediaSessionCompat.SetPlaybackState(state.Build());
 		}
 
@@ -329,12 +328,12 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			{
 				// With no next video, a rating dialog opens with RatingFragment as its first page;
 				// the activity finishes when that dialog closes.
-				var b = new Bundle();
-				b.PutString("ratingItemId", ViewModel.RatingItemId);
-				b.PutString("ratingItemTitle", ViewModel.Title);
-				b.PutBoolean("isKidsMode", ViewModel.IsKidsMode);
-				b.PutString("FirstFragmentType", typeof(RatingFragment).AssemblyQualifiedName);
-				var flipper = new FragmentFlipperDialog() { Arguments = b };
+				var args = new Bundle();
+				args.PutString(RatingFragment.KeyRatingItemId, ViewModel.RatingItemId);
+				args.PutString(RatingFragment.KeyRatingItemTitle, ViewModel.Title);
+				args.PutBoolean(RatingFragment.KeyIsKidsMode, ViewModel.IsKidsMode);
+				args.PutString(FragmentFlipperDialog.FirstFragmentTypeAssemblyQualifiedNameArgument, typeof(RatingFragment).AssemblyQualifiedName);
+				var flipper = new FragmentFlipperDialog() { Arguments = args };
 				flipper.Show(SupportFragmentManager!, c_ratingFragmentTag);
 			}
 		}

@@ -250,7 +250,7 @@ namespace Torbevex.TVApp.Android.LeanbackViews
 			else if (action.Id == c_actionPurchase)
 			{
 				var bundle = new Bundle();
-				bundle.PutString(FragmentFlipperDialog.FirstFragmentTypeAssemblyQualifiedNameArgument, typeof(PurchaseConfirmationFragment).AssemblyQualifiedName);
+				bundle.PutString("FirstFragmentType", typeof(PurchaseConfirmationFragment).AssemblyQualifiedName);
 
 				var fragment = new FragmentFlipperDialog { Arguments = bundle };
 				fragment.Show(Activity.SupportFragmentManager, c_purchaseFragmentTag);
